@@ -13,8 +13,6 @@ using MotoEngine.Components._2D.Physics;
 using MotoEngine.Utils;
 using ProjectMercury;
 using ProjectMercury.Emitters;
-using ProjectMercury.Initializers;
-using ProjectMercury.Modifiers;
 using ProjectMercury.Renderers;
 
 namespace MotoJump

@@ -25,7 +25,7 @@ namespace MotoJump
 	{
 		Car car;
 
-		Ragdoll ragdoll;
+		RagdollPlayer ragdoll;
 
 		bool exploded = false;
 		float pauseAlpha;

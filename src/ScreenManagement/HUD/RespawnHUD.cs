@@ -2,7 +2,6 @@ using MotoEngine;
 using MotoEngine.ScreenManagement;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework;
-using MotoEngine.SpriteSheet;
 using FarseerPhysics.Dynamics;
 using FarseerPhysics.Common;
 using MotoEngine.Utils;

@@ -1,0 +1,11 @@
+namespace MotoEngine.ScreenManagement
+{
+    /// <summary>
+    /// A gamepad thumbstick.
+    /// </summary>
+    public enum Thumbstick
+    {
+        LeftThumbstick,
+        RightThumbstick,
+    }
+}
