@@ -51,7 +51,7 @@ namespace MotoJump
                 case Tricks.Superman:
                     if (alive)
                     {
-                        if (input.CurrentGamePadStates[(int)playerIndex].IsButtonDown(Buttons.A))
+                        if (input.CurrentGamePadStates[(int)playerIndex].IsButtonDown(Buttons.Y))
                         {
                             score += 0.4f;
                             return true;
@@ -65,23 +65,6 @@ namespace MotoJump
                     }
                     break;
                 case Tricks.Lazyboy:
-                    if (alive)
-                    {
-                        if (input.CurrentGamePadStates[(int)playerIndex].IsButtonDown(Buttons.B))
-                        {
-                            score += 0.4f;
-                            return true;
-                        }
-                        else
-                        {
-                            alive = false;
-                            player.trickSprite.reverse = true;
-                            scoreDisplay.comboScore += (int)score;
-                        }
-                    }
-                    break;
-
-                case Tricks.RockSolid:
                     if (alive)
                     {
                         if (input.CurrentGamePadStates[(int)playerIndex].IsButtonDown(Buttons.X))
@@ -98,10 +81,27 @@ namespace MotoJump
                     }
                     break;
 
+                case Tricks.RockSolid:
+                    if (alive)
+                    {
+                        if (input.CurrentGamePadStates[(int)playerIndex].IsButtonDown(Buttons.B))
+                        {
+                            score += 0.4f;
+                            return true;
+                        }
+                        else
+                        {
+                            alive = false;
+                            player.trickSprite.reverse = true;
+                            scoreDisplay.comboScore += (int)score;
+                        }
+                    }
+                    break;
+
                 case Tricks.CliffHanger:
                     if (alive)
                     {
-                        if (input.CurrentGamePadStates[(int)playerIndex].IsButtonDown(Buttons.Y))
+                        if (input.CurrentGamePadStates[(int)playerIndex].IsButtonDown(Buttons.A))
                         {
                             score += 0.4f;
                             return true;

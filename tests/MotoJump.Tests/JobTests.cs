@@ -1,0 +1,302 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Audio;
+using Microsoft.Xna.Framework.GamerServices;
+using Microsoft.Xna.Framework.Input;
+using MotoEngine;
+using MotoJump.Screens;
+using Xunit;
+using Xunit.Abstractions;
+using Xunit.Sdk;
+
+namespace MotoJump.Tests
+{
+    /// <summary>Runs the tests of a class in the order they are written (the last one ends the program).</summary>
+    public class WrittenOrder : ITestCaseOrderer
+    {
+        public IEnumerable<T> OrderTestCases<T>(IEnumerable<T> testCases) where T : ITestCase
+        {
+            return testCases.OrderBy(t => t.TestMethod.Method.ToRuntimeMethod().MetadataToken);
+        }
+    }
+
+    /// <summary>
+    /// One test a job of the game, played through the virtual controller on the real game. The machine takes one
+    /// game a process, so the tests share it and each starts from a fresh level, as the game itself builds one.
+    /// </summary>
+    [TestCaseOrderer("MotoJump.Tests.WrittenOrder", "MotoJump.Tests")]
+    public class JobTests : IClassFixture<GameRunner>
+    {
+        private readonly GameRunner game;
+
+        public JobTests(GameRunner game)
+        {
+            this.game = game;
+        }
+
+        #region Helpers
+
+        private string TopName
+        {
+            get { return game.Top.GetType().Name; }
+        }
+
+        private static SoundState Ambient(AmbientAudio sound)
+        {
+            var library = (Dictionary<AmbientAudio, SoundEffectInstance>)typeof(AudioManager)
+                .GetField("ambeintAudioLibrary", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            return library[sound].State;
+        }
+
+        private int Particles(string effect)
+        {
+            return game.Engine.ParticleEffectManager.GetEffect(effect).Emitters.Sum(e => e.ActiveParticlesCount);
+        }
+
+        /// <summary>Full throttle to the lip, then the bike flies; leaning back keeps it level for the landing.</summary>
+        private void Jump(float throttleUntilX)
+        {
+            game.Hold(Buttons.A, () => game.Player.bike.chassis.Position.X > throttleUntilX, 15);
+            game.WaitUntil(() => game.Level.playerLeftRamp, 10);
+        }
+
+        /// <summary>Keeps the bike level with the stick, as a player does, until the condition holds or it crashes.</summary>
+        private void FlyLevel(Func<bool> until)
+        {
+            game.WaitUntil(() =>
+            {
+                float rotation = game.Player.bike.chassis.Body.Rotation;
+                game.Pad.SetLeftStick(new Vector2(rotation < -0.1f ? 1 : rotation > 0.1f ? -1 : 0, 0));
+                return until() || game.Level.crashed;
+            }, 15);
+            game.Do(() => game.Pad.SetLeftStick(Vector2.Zero));
+        }
+
+        /// <summary>Comes down still holding a trick: a crash.</summary>
+        private void CrashLanding()
+        {
+            Jump(-12);
+            game.Hold(Buttons.Y, () => game.Level.crashed, 10);
+        }
+
+        #endregion
+
+        [Fact]
+        public void Start_builds_the_level_under_the_intro_and_plays_the_ambient_loops()
+        {
+            game.NewLevel();
+            Assert.Equal(new Point(1280, 720), game.Get(() => new Point(game.Engine.GraphicsDevice.Viewport.Width, game.Engine.GraphicsDevice.Viewport.Height)));
+            Assert.Equal("IntroScreen", TopName);
+            foreach (string name in new[] { "Jump1", "Landing1", "CliffBase1", "Background1", "Foreground1", "RespawnHUD1",
+                                            "Player1", "Bike1", "RagdollPlayer1", "TrickSprite1", "ScoreDisplay1" })
+                Assert.NotNull(game.Gameplay[name]);
+            Assert.Equal(SoundState.Playing, Ambient(AmbientAudio.Wind));
+            Assert.False(game.Engine.PhysicsEnabled);
+        }
+
+        [Fact]
+        public void Start_on_the_intro_takes_the_player_and_shows_the_level_info()
+        {
+            game.NewLevel();
+            game.Tap(Buttons.Start);
+            game.WaitUntil(() => TopName == "LevelInfoScreen", 2);
+            Assert.Equal(PlayerIndex.One, game.Gameplay.ControllingPlayer);
+            Assert.True(game.Level.ControllingPlayerFound);
+            Assert.Equal(10, ((LevelInfoScreen)game.Top).Feet);
+            Assert.True(Guide.IsTrialMode);
+        }
+
+        [Fact]
+        public void Level_info_B_asks_to_sign_in_and_X_starts_the_ride()
+        {
+            game.NewLevel();
+            game.Tap(Buttons.Start);
+            game.WaitUntil(() => TopName == "LevelInfoScreen", 2);
+            var console = new StringWriter();
+            TextWriter output = Console.Out;
+            Console.SetOut(console);
+            game.Tap(Buttons.B);
+            Console.SetOut(output);
+            Assert.Contains("sign", console.ToString(), StringComparison.OrdinalIgnoreCase);
+            Assert.True(Guide.IsTrialMode);
+            Assert.Equal("LevelInfoScreen", TopName);
+
+            game.Tap(Buttons.X);
+            game.WaitUntil(() => game.Top == game.Gameplay, 2);
+            Assert.True(game.Engine.PhysicsEnabled);
+            Assert.Equal(CameraType.Player, game.Level.cameraType);
+            Assert.Equal(SoundState.Playing, Ambient(AmbientAudio.BikeIdle));
+        }
+
+        [Fact]
+        public void Throttle_rides_the_bike_forward_with_smoke_and_the_camera_follows()
+        {
+            game.Begin();
+            float start = game.Get(() => game.Player.bike.chassis.Position.X);
+            game.Hold(Buttons.A, () => game.Player.bike.chassis.Position.X > start + 8 && Ambient(AmbientAudio.BikeIdle3000) == SoundState.Playing, 5);
+            Assert.True(game.Get(() => Particles("Particles//BikeSmoke")) > 0);
+            Assert.InRange(game.Get(() => Vector2.Distance(game.Engine.Camera.Position, game.Player.ragdoll.torso.DrawPosition)), 0, 200);
+
+            game.Do(() => game.Pad.Press(Buttons.B));
+            game.WaitUntil(() => game.Player.bike.acceleration < 0, 1);
+            game.Do(() => game.Pad.Release(Buttons.B));
+        }
+
+        [Fact]
+        public void A_held_trick_in_the_air_shows_its_sprite_and_scores_into_the_combo()
+        {
+            game.Begin();
+            Jump(-12);
+            game.Do(() => game.Pad.Press(Buttons.Y));
+            game.WaitUntil(() => game.Player.holdingTrick && game.Player.trickSprite.IsVisible, 1);
+            game.Frames(30);
+            ScoreDisplay score = game.Gameplay["ScoreDisplay1"] as ScoreDisplay;
+            Assert.Equal(Tricks.Superman, game.Get(() => score.HoldingTrick.trick));
+            Assert.True(game.Get(() => score.HoldingTrick.score) > 5);
+            Assert.False(game.Get(() => game.Player.ragdoll.head.IsVisible));
+            game.Do(() => game.Pad.Release(Buttons.Y));
+            game.WaitUntil(() => score.HoldingTrick == null && score.comboScore > 5, 1);
+            Assert.Equal(1, game.Get(() => score.comboCount));
+        }
+
+        [Fact]
+        public void Landing_makes_the_next_level_ten_feet_longer()
+        {
+            game.Begin();
+            Vector2 landing = game.Get(() => ((Landing)game.Gameplay["Landing1"]).rampBody.Position);
+            Jump(-12);
+            FlyLevel(() => game.Level.landed);
+            Assert.True(game.Level.landed);
+            FlyLevel(() => game.Level.jumpFeet == 20);
+            Assert.Equal("LevelInfoScreen", TopName);
+            Assert.Equal(20, ((LevelInfoScreen)game.Top).Feet);
+            Assert.Equal(landing.X + 5, game.Get(() => ((Landing)game.Gameplay["Landing1"]).rampBody.Position.X), 3);
+            Assert.Equal(-70, game.Level.playerStartPosition);
+        }
+
+        [Fact]
+        public void A_crash_explodes_costs_points_and_X_respawns_at_the_start()
+        {
+            game.Begin();
+            game.Do(() => game.Player.Score = game.Player.FinalScore = 300);
+            CrashLanding();
+            Assert.Equal(0, game.Player.Score);
+            Assert.True(game.Get(() => Particles("Particles//Explosion")) > 0);
+            game.Frames(30);
+            Assert.True(game.Get(() => Particles("Particles//BikeFire") + Particles("Particles//BikeSmokeDamaged")) > 0);
+
+            game.Tap(Buttons.X);
+            Assert.False(game.Level.crashed);
+            Assert.Equal(-40, game.Get(() => game.Player.bike.chassis.Position.X), 0);
+        }
+
+        [Fact]
+        public void The_trial_stops_at_110_feet_and_B_submits_the_score_and_returns_to_the_menu()
+        {
+            game.Begin();
+            game.Do(() => game.Level.jumpFeet = 100);
+            Jump(-12);
+            FlyLevel(() => TopName == "TrialLimitScreen");
+            Assert.Equal("TrialLimitScreen", TopName);
+            game.Do(() => game.Player.FinalScore = 1234);
+            game.Tap(Buttons.B);
+            game.WaitUntil(() => TopName == "MainMenuScreen", 5);
+            Assert.Contains(game.Get(() => game.Engine.HighscoreManager.GetLocalHighscores(100, 0)), e => e != null && e.Feet == 110);
+        }
+
+        [Fact]
+        public void Start_pauses_the_game_and_Resume_goes_on()
+        {
+            game.Begin();
+            game.Tap(Buttons.Start);
+            game.WaitUntil(() => TopName == "PauseMenuScreen", 2);
+            Assert.False(game.Engine.PhysicsEnabled);
+            Assert.Equal(SoundState.Stopped, Ambient(AmbientAudio.Traffic));
+            game.Tap(Buttons.A);
+            game.WaitUntil(() => game.Top == game.Gameplay && game.Engine.PhysicsEnabled, 2);
+
+            game.Do(() => game.Pad.Detach());
+            game.WaitUntil(() => TopName == "PauseMenuScreen", 2);
+            game.Do(() => game.Pad.Attach());
+        }
+
+        [Fact]
+        public void High_scores_list_the_saved_entries_best_first_and_a_new_start_reads_them_back()
+        {
+            game.NewLevel();
+            game.Tap(Buttons.Start);
+            game.Do(() =>
+            {
+                game.Engine.HighscoreManager.AddHighScore(100, 10);
+                game.Engine.HighscoreManager.AddHighScore(900, 30);
+            });
+            game.Do(() => game.Engine.AddScreen(new HighScoreScreen(), PlayerIndex.One));
+            game.WaitUntil(() => TopName == "HighScoreScreen", 2);
+            var best = new MotoEngine.HighScores.HighscoreManager().GetLocalHighscores(10, 0);
+            Assert.True(best[0].Score >= 900);
+            Assert.Equal("Player 1", best[0].Gamertag);
+            game.Tap(Buttons.A);
+            game.Tap(Buttons.X);
+            game.Tap(Buttons.B);
+            game.WaitUntil(() => TopName == "LevelInfoScreen", 2);
+        }
+
+        [Fact]
+        public void Credits_show_the_team_and_A_returns()
+        {
+            game.Begin();
+            game.Tap(Buttons.Start);
+            game.WaitUntil(() => TopName == "PauseMenuScreen", 2);
+            for (int i = 0; i < 3; i++)
+                game.Tap(Buttons.DPadDown);
+            game.Tap(Buttons.A);
+            game.WaitUntil(() => TopName == "CreditsScreen", 2);
+            game.Tap(Buttons.A);
+            game.WaitUntil(() => TopName == "PauseMenuScreen", 2);
+        }
+
+        [Fact]
+        public void Quit_saves_the_score_and_the_main_menu_plays_a_new_game_or_exits()
+        {
+            game.Begin();
+            game.Do(() => game.Player.FinalScore = 4321);
+            game.Tap(Buttons.Start);
+            game.WaitUntil(() => TopName == "PauseMenuScreen", 2);
+            for (int i = 0; i < 4; i++)
+                game.Tap(Buttons.DPadDown);
+            game.Tap(Buttons.A);
+            game.WaitUntil(() => TopName == "MessageBoxScreen", 2);
+            game.Tap(Buttons.A);
+            game.WaitUntil(() => TopName == "MainMenuScreen", 5);
+            Assert.Contains(game.Get(() => game.Engine.HighscoreManager.GetLocalHighscores(100, 0)), e => e != null && e.Score == 4321);
+            Assert.Contains(game.Screens, s => s.GetType().Name == "BackgroundScreen");
+
+            game.Tap(Buttons.A);
+            game.WaitUntil(() => game.Gameplay != null && TopName == "IntroScreen", 10);
+            Assert.Equal(10, game.Level.jumpFeet);
+
+            game.Tap(Buttons.Start);
+            game.Tap(Buttons.X);
+            game.Tap(Buttons.Start);
+            game.WaitUntil(() => TopName == "PauseMenuScreen", 2);
+            for (int i = 0; i < 4; i++)
+                game.Tap(Buttons.DPadDown);
+            game.Tap(Buttons.A);
+            game.Tap(Buttons.A);
+            game.WaitUntil(() => TopName == "MainMenuScreen", 5);
+            for (int i = 0; i < 3; i++)
+                game.Tap(Buttons.DPadDown);
+            game.Tap(Buttons.A);
+            game.WaitUntil(() => TopName == "MessageBoxScreen", 2);
+            game.Do(() => game.Pad.Press(Buttons.A));
+            DateTime end = DateTime.Now.AddSeconds(10);
+            while (!game.Exited && DateTime.Now < end)
+                System.Threading.Thread.Sleep(50);
+            Assert.True(game.Exited);
+        }
+    }
+}
