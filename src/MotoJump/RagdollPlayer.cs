@@ -556,6 +556,9 @@ namespace MotoJump
             jHeadBody.Enabled = true;
             jRightArmBody.Enabled = true;
             jLeftArmBody.Enabled = true;
+            Parent.Engine.World.AddJoint(jHeadBody);
+            Parent.Engine.World.AddJoint(jRightArmBody);
+            Parent.Engine.World.AddJoint(jLeftArmBody);
             foreach (PhysicsSprite physicsSprite in physicsSprites)
             {
                 physicsSprite.Body.AngularVelocity = 0;

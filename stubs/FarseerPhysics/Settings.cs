@@ -11,9 +11,6 @@ namespace FarseerPhysics
         /// <summary>Velocity iterations of the constraint solver per (sub)step.</summary>
         public const int VelocityIterations = 10;
 
-        /// <summary>Share of a revolute joint's last impulses applied at the start of the next substep.</summary>
-        public const float JointWarmStarting = 0.5f;
-
         /// <summary>Allowed overlap (m) before contacts push bodies apart.</summary>
         public const float LinearSlop = 0.005f;
 

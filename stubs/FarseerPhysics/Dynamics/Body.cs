@@ -314,7 +314,7 @@ namespace FarseerPhysics.Dynamics
             }
         }
 
-        /// <summary>False while the body sleeps; setting true wakes it, false puts it to sleep.</summary>
+        /// <summary>False while the body sleeps; setting true wakes it (an awake body keeps resting), false puts it to sleep.</summary>
         public bool Awake
         {
             get { return awake; }
@@ -322,7 +322,10 @@ namespace FarseerPhysics.Dynamics
             {
                 if (value)
                 {
-                    sleepTime = 0;
+                    if (!awake)
+                    {
+                        sleepTime = 0;
+                    }
                     awake = true;
                 }
                 else

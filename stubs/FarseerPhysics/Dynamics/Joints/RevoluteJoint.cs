@@ -86,10 +86,7 @@ namespace FarseerPhysics.Dynamics.Joints
                 lowerImpulse = upperImpulse = 0;
             }
 
-            // Warm start with part of the last impulses (whole ones make many pins on one light body oscillate).
-            impulse *= Settings.JointWarmStarting;
-            lowerImpulse *= Settings.JointWarmStarting;
-            upperImpulse *= Settings.JointWarmStarting;
+            // Warm start with the last impulses.
             float angular = lowerImpulse - upperImpulse;
             a.velocity -= mA * impulse;
             a.angularVelocity -= iA * (MathUtils.Cross(rA, impulse) + angular);
