@@ -33,7 +33,10 @@ namespace MotoJump.Tests
 
         public GameRunner()
         {
-            Environment.SetEnvironmentVariable("XDG_DATA_HOME", System.IO.Path.Combine(System.IO.Path.GetTempPath(), "MotoJump.Tests"));
+            string data = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "MotoJump.Tests");
+            if (System.IO.Directory.Exists(data))
+                System.IO.Directory.Delete(data, true);
+            Environment.SetEnvironmentVariable("XDG_DATA_HOME", data);
             thread = new Thread(() =>
             {
                 try

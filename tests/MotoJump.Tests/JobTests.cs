@@ -52,6 +52,18 @@ namespace MotoJump.Tests
             return library[sound].State;
         }
 
+        private static SoundState Effect(SoundEffects sound)
+        {
+            var library = (Dictionary<SoundEffects, SoundEffectInstance>)typeof(AudioManager)
+                .GetField("soundFxLibrary", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            return library[sound].State;
+        }
+
+        private ScoreDisplay Score
+        {
+            get { return game.Gameplay["ScoreDisplay1"] as ScoreDisplay; }
+        }
+
         private int Particles(string effect)
         {
             return game.Engine.ParticleEffectManager.GetEffect(effect).Emitters.Sum(e => e.ActiveParticlesCount);
@@ -74,6 +86,13 @@ namespace MotoJump.Tests
                 return until() || game.Level.crashed;
             }, 15);
             game.Do(() => game.Pad.SetLeftStick(Vector2.Zero));
+        }
+
+        /// <summary>Throttle until short of the lip, then a level flight down onto the landing ramp.</summary>
+        private void LandOnTheRamp(Func<bool> until)
+        {
+            Jump(-20);
+            FlyLevel(until);
         }
 
         /// <summary>Comes down still holding a trick: a crash.</summary>
@@ -168,14 +187,15 @@ namespace MotoJump.Tests
         {
             game.Begin();
             Vector2 landing = game.Get(() => ((Landing)game.Gameplay["Landing1"]).rampBody.Position);
-            Jump(-12);
-            FlyLevel(() => game.Level.landed);
+            LandOnTheRamp(() => game.Level.landed);
             Assert.True(game.Level.landed);
+            Assert.True(game.Get(() => Score.comboScore) >= 500, "no ramp bonus");
             FlyLevel(() => game.Level.jumpFeet == 20);
             Assert.Equal("LevelInfoScreen", TopName);
             Assert.Equal(20, ((LevelInfoScreen)game.Top).Feet);
             Assert.Equal(landing.X + 5, game.Get(() => ((Landing)game.Gameplay["Landing1"]).rampBody.Position.X), 3);
             Assert.Equal(-70, game.Level.playerStartPosition);
+            Assert.True(game.Player.FinalScore >= 500);
         }
 
         [Fact]
@@ -185,10 +205,14 @@ namespace MotoJump.Tests
             game.Do(() => game.Player.Score = game.Player.FinalScore = 300);
             CrashLanding();
             Assert.Equal(0, game.Player.Score);
+            Assert.Equal(SoundState.Playing, Effect(SoundEffects.Explosion));
             Assert.True(game.Get(() => Particles("Particles//Explosion")) > 0);
             game.Frames(30);
             Assert.True(game.Get(() => Particles("Particles//BikeFire") + Particles("Particles//BikeSmokeDamaged")) > 0);
+            game.WaitUntil(() => !game.Level.crashed, 15);
+            Assert.Equal(-40, game.Get(() => game.Player.bike.chassis.Position.X), 0);
 
+            CrashLanding();
             game.Tap(Buttons.X);
             Assert.False(game.Level.crashed);
             Assert.Equal(-40, game.Get(() => game.Player.bike.chassis.Position.X), 0);
@@ -258,6 +282,165 @@ namespace MotoJump.Tests
             game.Tap(Buttons.A);
             game.WaitUntil(() => TopName == "PauseMenuScreen", 2);
         }
+
+        [Fact]
+        public void Sound_loops_follow_the_throttle_and_the_camera_and_the_brake_screeches()
+        {
+            game.Begin();
+            Assert.Equal(SoundState.Playing, Ambient(AmbientAudio.Traffic));
+            game.Hold(Buttons.A, () => Ambient(AmbientAudio.BikeIdle3000) == SoundState.Playing && game.Player.bike.chassis.Body.LinearVelocity.X > 3, 5);
+            Assert.Equal(SoundState.Stopped, Ambient(AmbientAudio.BikeIdle));
+            game.Hold(Buttons.B, () => Effect(SoundEffects.TyreScreech01) == SoundState.Playing && Ambient(AmbientAudio.BikeIdle) == SoundState.Playing, 1);
+            Assert.Equal(SoundState.Stopped, Ambient(AmbientAudio.BikeIdle3000));
+            Jump(-12);
+            Assert.Equal(SoundState.Playing, Ambient(AmbientAudio.Wind));
+            Assert.Equal(SoundState.Stopped, Ambient(AmbientAudio.Traffic));
+        }
+
+        #region The rules the jobs rest on
+
+        [Fact]
+        public void Combo_counts_repeats_for_less_and_pays_out_when_it_dies_unless_crashed()
+        {
+            game.NewLevel();
+            ScoreItem second = game.Get(() =>
+            {
+                Score.AddTrick(game.Player, Tricks.BackFlip);
+                return Score.AddTrick(game.Player, Tricks.BackFlip);
+            });
+            Assert.Equal(2, second.trickCount);
+            Assert.Equal(1.8f, Score.comboCount, 3);
+            Assert.Equal(100, Score.comboScore);
+            game.WaitUntil(() => Score.comboDead, 3);
+            Assert.Equal(118, game.Player.FinalScore, 1);
+            Assert.Equal(0, Score.comboCount);
+
+            game.Do(() =>
+            {
+                Score.AddTrick(game.Player, Tricks.FrontFlip);
+                game.Level.crashed = true;
+            });
+            game.WaitUntil(() => Score.comboDead, 3);
+            Assert.Equal(118, game.Player.FinalScore, 1);
+
+            ScoreItem wheelie = game.Get(() => Score.AddTrick(game.Player, Tricks.Wheelie));
+            Assert.Same(wheelie, game.Get(() => Score.AddTrick(game.Player, Tricks.Wheelie)));
+            Assert.Equal(0, Score.comboCount);
+        }
+
+        [Fact]
+        public void A_held_trick_scores_while_its_button_is_down_and_a_new_one_banks_it()
+        {
+            game.Begin();
+            game.Do(() => game.Pad.Press(Buttons.X));
+            game.Frames(4);
+            game.Do(() => Score.AddTrick(game.Player, Tricks.Lazyboy));
+            game.Frames(30);
+            game.Do(() => game.Pad.Press(Buttons.Y));
+            game.Frames(4);
+            float lazyboy = game.Get(() =>
+            {
+                float held = Score.HoldingTrick.score;
+                Score.AddTrick(game.Player, Tricks.Superman);
+                return held;
+            });
+            Assert.InRange(lazyboy, 10, 16);
+            Assert.Equal((int)lazyboy, Score.comboScore, 0);
+            Assert.Equal(Tricks.Superman, Score.HoldingTrick.trick);
+            game.Frames(10);
+            game.Do(() => game.Pad.Release(Buttons.X | Buttons.Y));
+            game.WaitUntil(() => Score.HoldingTrick == null, 1);
+            Assert.True(Score.comboScore > lazyboy + 3);
+            Assert.Equal(2, Score.comboCount);
+        }
+
+        [Fact]
+        public void A_broken_suspension_or_falling_short_onto_the_cliff_crashes()
+        {
+            game.Begin();
+            game.Do(() => game.Player.bike.springFront.Breakpoint = 1);
+            game.WaitUntil(() => game.Level.crashed, 2);
+            Assert.False(game.Player.bike.springFront.Enabled);
+
+            game.Tap(Buttons.X);
+            Jump(-32);
+            game.WaitUntil(() => game.Level.crashed, 10);
+            Assert.True(game.Player.bike.chassis.Position.X < 5, "crashed past the gap");
+        }
+
+        [Fact]
+        public void Fifty_feet_zooms_the_level_camera_out_and_a_bought_game_passes_the_trial_limit()
+        {
+            game.Begin();
+            game.Do(() => game.Level.jumpFeet = 40);
+            LandOnTheRamp(() => game.Level.jumpFeet == 50);
+            Assert.Equal(0.25f, game.Engine.Camera.Zoom);
+            Assert.Equal(61, game.Player.bike.springBack.MaxMotorTorque);
+
+            game.Begin();
+            game.Do(() =>
+            {
+                game.Level.jumpFeet = 100;
+                Guide.IsTrialMode = false;
+            });
+            try
+            {
+                LandOnTheRamp(() => game.Level.jumpFeet == 110);
+                Assert.Equal("LevelInfoScreen", TopName);
+                Assert.Equal(110, ((LevelInfoScreen)game.Top).Feet);
+            }
+            finally
+            {
+                Guide.IsTrialMode = true;
+            }
+        }
+
+        [Fact]
+        public void High_scores_rank_more_feet_first_on_a_tie_page_and_find_the_gamer()
+        {
+            game.NewLevel();
+            game.Do(() =>
+            {
+                game.Engine.HighscoreManager.AddHighScore(99001, 10);
+                game.Engine.HighscoreManager.AddHighScore(99002, 5);
+                game.Engine.HighscoreManager.AddHighScore(99001, 30);
+            });
+            var saved = new MotoEngine.HighScores.HighscoreManager();
+            var first = saved.GetLocalHighscores(2, 0);
+            var second = saved.GetLocalHighscores(2, 1);
+            Assert.Equal(new[] { 99002, 99001 }, first.Select(e => e.Score));
+            Assert.Equal(30, first[1].Feet);
+            Assert.Equal(10, second[0].Feet);
+            Assert.Null(saved.GetLocalHighscores(2, 1000)[0]);
+            Assert.Equal(99002, saved.GetGlobalHighscoresPageWithGamertag(2)[0].Score);
+            Assert.Equal(0, MotoEngine.HighScores.TopScoreList.indexOfGamerTagGlobal);
+        }
+
+        [Fact]
+        public void A_held_button_moves_a_menu_once_and_the_menu_wraps_around()
+        {
+            game.Begin();
+            game.Tap(Buttons.Start);
+            game.WaitUntil(() => TopName == "PauseMenuScreen", 2);
+            game.Do(() => game.Pad.Press(Buttons.DPadDown));
+            game.Frames(20);
+            game.Do(() => game.Pad.Release(Buttons.DPadDown));
+            game.Tap(Buttons.A);
+            game.WaitUntil(() => TopName == "HighScoreScreen", 2);
+            game.Tap(Buttons.B);
+            game.WaitUntil(() => TopName == "PauseMenuScreen", 2);
+
+            game.Tap(Buttons.DPadUp);
+            game.Tap(Buttons.DPadUp);
+            game.Tap(Buttons.A);
+            game.WaitUntil(() => TopName == "MessageBoxScreen", 2);
+            game.Tap(Buttons.B);
+            game.WaitUntil(() => TopName == "PauseMenuScreen", 2);
+            game.Tap(Buttons.B);
+            game.WaitUntil(() => game.Top == game.Gameplay && game.Engine.PhysicsEnabled, 2);
+        }
+
+        #endregion
 
         [Fact]
         public void Quit_saves_the_score_and_the_main_menu_plays_a_new_game_or_exits()
