@@ -69,6 +69,23 @@ namespace MotoJump.Tests
             return game.Engine.ParticleEffectManager.GetEffect(effect).Emitters.Sum(e => e.ActiveParticlesCount);
         }
 
+        /// <summary>What the game prints while the action runs (the Xbox LIVE stand-in's lines).</summary>
+        private static string Printed(Action action)
+        {
+            var console = new StringWriter();
+            TextWriter output = Console.Out;
+            Console.SetOut(console);
+            try
+            {
+                action();
+            }
+            finally
+            {
+                Console.SetOut(output);
+            }
+            return console.ToString();
+        }
+
         /// <summary>Presses ("keydown") or releases ("keyup") a key of the X display the game runs on.</summary>
         private static void Key(string action, string key)
         {
@@ -141,12 +158,7 @@ namespace MotoJump.Tests
             game.NewLevel();
             game.Tap(Buttons.Start);
             game.WaitUntil(() => TopName == "LevelInfoScreen", 2);
-            var console = new StringWriter();
-            TextWriter output = Console.Out;
-            Console.SetOut(console);
-            game.Tap(Buttons.B);
-            Console.SetOut(output);
-            Assert.Contains("sign", console.ToString(), StringComparison.OrdinalIgnoreCase);
+            Assert.Contains("sign", Printed(() => game.Tap(Buttons.B)), StringComparison.OrdinalIgnoreCase);
             Assert.True(Guide.IsTrialMode);
             Assert.Equal("LevelInfoScreen", TopName);
 
@@ -232,6 +244,9 @@ namespace MotoJump.Tests
             Jump(-12);
             FlyLevel(() => TopName == "TrialLimitScreen");
             Assert.Equal("TrialLimitScreen", TopName);
+            Assert.Contains("sign", Printed(() => game.Tap(Buttons.X)), StringComparison.OrdinalIgnoreCase);
+            Assert.True(Guide.IsTrialMode);
+            Assert.Equal("TrialLimitScreen", TopName);
             game.Do(() => game.Player.FinalScore = 1234);
             game.Tap(Buttons.B);
             game.WaitUntil(() => TopName == "MainMenuScreen", 5);
@@ -246,6 +261,11 @@ namespace MotoJump.Tests
             game.WaitUntil(() => TopName == "PauseMenuScreen", 2);
             Assert.False(game.Engine.PhysicsEnabled);
             Assert.Equal(SoundState.Stopped, Ambient(AmbientAudio.Traffic));
+            game.Tap(Buttons.DPadDown);
+            game.Tap(Buttons.DPadDown);
+            Assert.Contains("sign", Printed(() => game.Tap(Buttons.A)), StringComparison.OrdinalIgnoreCase);
+            game.Tap(Buttons.DPadUp);
+            game.Tap(Buttons.DPadUp);
             game.Tap(Buttons.A);
             game.WaitUntil(() => game.Top == game.Gameplay && game.Engine.PhysicsEnabled, 2);
 
@@ -304,6 +324,18 @@ namespace MotoJump.Tests
         }
 
         #region The rules the jobs rest on
+
+        [Fact]
+        public void Leaning_back_half_a_turn_in_the_air_scores_a_back_flip()
+        {
+            game.Begin();
+            Jump(-12);
+            game.Do(() => game.Pad.SetLeftStick(new Vector2(-1, 0)));
+            game.WaitUntil(() => Score.noBackFlips == 1, 3);
+            game.Do(() => game.Pad.SetLeftStick(Vector2.Zero));
+            Assert.Equal(1, Score.comboCount);
+            Assert.Equal(50, Score.comboScore);
+        }
 
         [Fact]
         public void Combo_counts_repeats_for_less_and_pays_out_when_it_dies_unless_crashed()
