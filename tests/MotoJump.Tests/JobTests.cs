@@ -290,7 +290,7 @@ namespace MotoJump.Tests
             Assert.True(best[0].Score >= 900);
             Assert.Equal("Player 1", best[0].Gamertag);
             game.Tap(Buttons.A);
-            game.Tap(Buttons.X);
+            Assert.Contains("sign", Printed(() => game.Tap(Buttons.X)), StringComparison.OrdinalIgnoreCase);
             game.Tap(Buttons.B);
             game.WaitUntil(() => TopName == "LevelInfoScreen", 2);
         }
@@ -465,6 +465,41 @@ namespace MotoJump.Tests
             Key("keydown", "Shift_R");
             game.WaitUntil(() => game.Player.bike.acceleration < 0, 1);
             Key("keyup", "Shift_R");
+        }
+
+        [Fact]
+        public void A_bought_game_pages_the_global_scores_and_Y_finds_the_gamers_page()
+        {
+            game.NewLevel();
+            game.Tap(Buttons.Start);
+            var scores = game.Engine.HighscoreManager;
+            game.Do(() =>
+            {
+                for (int i = 0; i < 11; i++)
+                    scores.AddHighScore(i, 1);
+                scores.Initialize(PlayerIndex.Two);
+                scores.AddHighScore(-1, 0);
+                Guide.IsTrialMode = false;
+            });
+            try
+            {
+                game.Do(() => game.Engine.AddScreen(new HighScoreScreen(), PlayerIndex.One));
+                game.WaitUntil(() => TopName == "HighScoreScreen", 2);
+                FieldInfo page = typeof(HighScoreScreen).GetField("pageIndex", BindingFlags.NonPublic | BindingFlags.Instance);
+                game.Tap(Buttons.A);
+                game.Tap(Buttons.DPadDown);
+                Assert.Equal(1, page.GetValue(game.Top));
+                game.Tap(Buttons.DPadUp);
+                Assert.Equal(0, page.GetValue(game.Top));
+                game.Tap(Buttons.Y);
+                Assert.Equal((scores.GetCount(1) - 1) / 10, page.GetValue(game.Top));
+                game.Tap(Buttons.B);
+            }
+            finally
+            {
+                Guide.IsTrialMode = true;
+                scores.Initialize(PlayerIndex.One);
+            }
         }
 
         [Fact]
