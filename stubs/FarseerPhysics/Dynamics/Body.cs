@@ -399,6 +399,13 @@ namespace FarseerPhysics.Dynamics
             this.force += force;
         }
 
+        /// <summary>Changes the velocities by a linear impulse at the centre of mass and an angular one; the solvers' step.</summary>
+        internal void ApplyImpulse(Vector2 linear, float angular)
+        {
+            velocity += invMass * linear;
+            angularVelocity += invI * angular;
+        }
+
         /// <summary>Body point to world point.</summary>
         public Vector2 GetWorldPoint(Vector2 localPoint)
         {

@@ -43,10 +43,8 @@ namespace FarseerPhysics.Dynamics.Contacts
                 }
 
                 Vector2 impulse = p.NormalImpulse * n + p.TangentImpulse * t;
-                a.velocity -= mA * impulse;
-                a.angularVelocity -= iA * MathUtils.Cross(p.RA, impulse);
-                b.velocity += mB * impulse;
-                b.angularVelocity += iB * MathUtils.Cross(p.RB, impulse);
+                a.ApplyImpulse(-impulse, -MathUtils.Cross(p.RA, impulse));
+                b.ApplyImpulse(impulse, MathUtils.Cross(p.RB, impulse));
                 c.points[i] = p;
             }
         }
@@ -58,7 +56,6 @@ namespace FarseerPhysics.Dynamics.Contacts
             Body b = c.FixtureB.Body;
             Vector2 n = c.normal;
             Vector2 t = new Vector2(n.Y, -n.X);
-            float mA = a.invMass, mB = b.invMass, iA = a.invI, iB = b.invI;
 
             // Friction first: it is less important than non-penetration.
             for (int i = 0; i < c.pointCount; i++)
@@ -71,10 +68,8 @@ namespace FarseerPhysics.Dynamics.Contacts
                 p.TangentImpulse = MathHelper.Clamp(old + lambda, -max, max);
                 lambda = p.TangentImpulse - old;
                 Vector2 impulse = lambda * t;
-                a.velocity -= mA * impulse;
-                a.angularVelocity -= iA * MathUtils.Cross(p.RA, impulse);
-                b.velocity += mB * impulse;
-                b.angularVelocity += iB * MathUtils.Cross(p.RB, impulse);
+                a.ApplyImpulse(-impulse, -MathUtils.Cross(p.RA, impulse));
+                b.ApplyImpulse(impulse, MathUtils.Cross(p.RB, impulse));
                 c.points[i] = p;
             }
 
@@ -87,10 +82,8 @@ namespace FarseerPhysics.Dynamics.Contacts
                 p.NormalImpulse = Math.Max(old + lambda, 0);
                 lambda = p.NormalImpulse - old;
                 Vector2 impulse = lambda * n;
-                a.velocity -= mA * impulse;
-                a.angularVelocity -= iA * MathUtils.Cross(p.RA, impulse);
-                b.velocity += mB * impulse;
-                b.angularVelocity += iB * MathUtils.Cross(p.RB, impulse);
+                a.ApplyImpulse(-impulse, -MathUtils.Cross(p.RA, impulse));
+                b.ApplyImpulse(impulse, MathUtils.Cross(p.RB, impulse));
                 c.points[i] = p;
             }
         }

@@ -70,12 +70,7 @@ namespace FarseerPhysics.Dynamics.Joints
             float c = length - Length;
             if (Frequency > 0)
             {
-                float omega = 2 * MathHelper.Pi * Frequency;
-                float d = 2 * mass * DampingRatio * omega;
-                float k = mass * omega * omega;
-                gamma = h * (d + h * k);
-                gamma = gamma != 0 ? 1 / gamma : 0;
-                bias = c * h * k * gamma;
+                gamma = Soften(mass, Frequency, DampingRatio, c, h, out bias);
                 invMass += gamma;
                 mass = invMass != 0 ? 1 / invMass : 0;
             }
@@ -86,10 +81,8 @@ namespace FarseerPhysics.Dynamics.Joints
             }
 
             Vector2 p = impulse * u;
-            a.velocity -= a.invMass * p;
-            a.angularVelocity -= a.invI * MathUtils.Cross(rA, p);
-            b.velocity += b.invMass * p;
-            b.angularVelocity += b.invI * MathUtils.Cross(rB, p);
+            a.ApplyImpulse(-p, -MathUtils.Cross(rA, p));
+            b.ApplyImpulse(p, MathUtils.Cross(rB, p));
         }
 
         internal override void SolveVelocityConstraints(float h)
@@ -102,10 +95,8 @@ namespace FarseerPhysics.Dynamics.Joints
             float lambda = -mass * (cdot + bias + gamma * impulse);
             impulse += lambda;
             Vector2 p = lambda * u;
-            a.velocity -= a.invMass * p;
-            a.angularVelocity -= a.invI * MathUtils.Cross(rA, p);
-            b.velocity += b.invMass * p;
-            b.angularVelocity += b.invI * MathUtils.Cross(rB, p);
+            a.ApplyImpulse(-p, -MathUtils.Cross(rA, p));
+            b.ApplyImpulse(p, MathUtils.Cross(rB, p));
         }
 
         internal override void FinishStep(float h)

@@ -70,6 +70,20 @@ namespace FarseerPhysics.Dynamics
         /// <summary>Records the reaction force of the (sub)step.</summary>
         internal abstract void FinishStep(float h);
 
+        /// <summary>
+        /// The softness (gamma) of a spring of the frequency (Hz) and damping ratio acting on the mass over a (sub)step h,
+        /// and the bias that pulls the position error c back.
+        /// </summary>
+        protected static float Soften(float mass, float frequency, float dampingRatio, float c, float h, out float bias)
+        {
+            float omega = 2 * MathHelper.Pi * frequency;
+            float stiffness = mass * omega * omega;
+            float gamma = h * (2 * mass * dampingRatio * omega + h * stiffness);
+            gamma = gamma > 0 ? 1 / gamma : 0;
+            bias = c * h * stiffness * gamma;
+            return gamma;
+        }
+
         internal void RaiseBroke(float force)
         {
             if (Broke != null)

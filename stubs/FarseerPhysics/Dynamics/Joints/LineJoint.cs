@@ -109,14 +109,7 @@ namespace FarseerPhysics.Dynamics.Joints
             gamma = 0;
             if (Frequency > 0 && invMass > 0)
             {
-                float m = 1 / invMass;
-                float c = Vector2.Dot(d, ax);
-                float omega = 2 * MathHelper.Pi * Frequency;
-                float damp = 2 * m * DampingRatio * omega;
-                float stiff = m * omega * omega;
-                gamma = h * (damp + h * stiff);
-                gamma = gamma > 0 ? 1 / gamma : 0;
-                springBias = c * h * stiff * gamma;
+                gamma = Soften(1 / invMass, Frequency, DampingRatio, Vector2.Dot(d, ax), h, out springBias);
                 springMass = 1 / (invMass + gamma);
             }
             else
@@ -133,17 +126,15 @@ namespace FarseerPhysics.Dynamics.Joints
             Vector2 p = impulse * ay + springImpulse * ax;
             float lA = impulse * sAy + springImpulse * sAx + motorImpulse;
             float lB = impulse * sBy + springImpulse * sBx + motorImpulse;
-            a.velocity -= mA * p;
-            a.angularVelocity -= iA * lA;
-            b.velocity += mB * p;
-            b.angularVelocity += iB * lB;
+            a.ApplyImpulse(-p, -lA);
+            b.ApplyImpulse(p, lB);
         }
 
         internal override void SolveVelocityConstraints(float h)
         {
             Body a = BodyA;
             Body b = BodyB;
-            float mA = a.invMass, mB = b.invMass, iA = a.invI, iB = b.invI;
+            float iA = a.invI, iB = b.invI;
 
             // Spring.
             if (springMass > 0)
@@ -152,10 +143,8 @@ namespace FarseerPhysics.Dynamics.Joints
                 float lambda = -springMass * (cdot + springBias + gamma * springImpulse);
                 springImpulse += lambda;
                 Vector2 p = lambda * ax;
-                a.velocity -= mA * p;
-                a.angularVelocity -= iA * lambda * sAx;
-                b.velocity += mB * p;
-                b.angularVelocity += iB * lambda * sBx;
+                a.ApplyImpulse(-p, -lambda * sAx);
+                b.ApplyImpulse(p, lambda * sBx);
             }
 
             // Motor.
@@ -177,10 +166,8 @@ namespace FarseerPhysics.Dynamics.Joints
                 float lambda = -mass * (cdot + perpBias);
                 impulse += lambda;
                 Vector2 p = lambda * ay;
-                a.velocity -= mA * p;
-                a.angularVelocity -= iA * lambda * sAy;
-                b.velocity += mB * p;
-                b.angularVelocity += iB * lambda * sBy;
+                a.ApplyImpulse(-p, -lambda * sAy);
+                b.ApplyImpulse(p, lambda * sBy);
             }
         }
 

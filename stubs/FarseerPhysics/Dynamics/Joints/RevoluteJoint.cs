@@ -88,17 +88,15 @@ namespace FarseerPhysics.Dynamics.Joints
 
             // Warm start with the last impulses.
             float angular = lowerImpulse - upperImpulse;
-            a.velocity -= mA * impulse;
-            a.angularVelocity -= iA * (MathUtils.Cross(rA, impulse) + angular);
-            b.velocity += mB * impulse;
-            b.angularVelocity += iB * (MathUtils.Cross(rB, impulse) + angular);
+            a.ApplyImpulse(-impulse, -(MathUtils.Cross(rA, impulse) + angular));
+            b.ApplyImpulse(impulse, MathUtils.Cross(rB, impulse) + angular);
         }
 
         internal override void SolveVelocityConstraints(float h)
         {
             Body a = BodyA;
             Body b = BodyB;
-            float mA = a.invMass, mB = b.invMass, iA = a.invI, iB = b.invI;
+            float iA = a.invI, iB = b.invI;
 
             if (LimitEnabled && axialMass > 0)
             {
@@ -138,10 +136,8 @@ namespace FarseerPhysics.Dynamics.Joints
             }
             Vector2 p = new Vector2(det * (k22 * rhs.X - k12 * rhs.Y), det * (k11 * rhs.Y - k12 * rhs.X));
             impulse += p;
-            a.velocity -= mA * p;
-            a.angularVelocity -= iA * MathUtils.Cross(rA, p);
-            b.velocity += mB * p;
-            b.angularVelocity += iB * MathUtils.Cross(rB, p);
+            a.ApplyImpulse(-p, -MathUtils.Cross(rA, p));
+            b.ApplyImpulse(p, MathUtils.Cross(rB, p));
         }
 
         internal override void FinishStep(float h)
