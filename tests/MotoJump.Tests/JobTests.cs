@@ -92,7 +92,7 @@ namespace MotoJump.Tests
             System.Diagnostics.Process.Start("xdotool", action + " " + key).WaitForExit();
         }
 
-        /// <summary>Full throttle to the lip, then the bike flies; leaning back keeps it level for the landing.</summary>
+        /// <summary>Full throttle until the chassis passes throttleUntilX, then on until the bike has left the ramp.</summary>
         private void Jump(float throttleUntilX)
         {
             game.Hold(Buttons.A, () => game.Player.bike.chassis.Position.X > throttleUntilX, 15);
