@@ -37,11 +37,6 @@ namespace MotoEngine.ScreenManagement
         /// </summary>
         public readonly GamePadState[] LastGamePadStates;
 
-        /// <summary>
-        /// Whether each player's gamepad has been connected at some point.
-        /// </summary>
-        public readonly bool[] GamePadWasConnected;
-
         #endregion
 
         #region Initialization
@@ -55,7 +50,6 @@ namespace MotoEngine.ScreenManagement
             CurrentGamePadStates = new GamePadState[MaxInputs];
             LastKeyboardStates = new KeyboardState[MaxInputs];
             LastGamePadStates = new GamePadState[MaxInputs];
-            GamePadWasConnected = new bool[MaxInputs];
         }
 
         #endregion
@@ -76,9 +70,6 @@ namespace MotoEngine.ScreenManagement
 
                 CurrentKeyboardStates[i] = keyboardState;
                 CurrentGamePadStates[i] = GamePad.GetState((PlayerIndex)i);
-
-                if (CurrentGamePadStates[i].IsConnected)
-                    GamePadWasConnected[i] = true;
             }
         }
 

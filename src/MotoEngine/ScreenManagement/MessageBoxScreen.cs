@@ -5,8 +5,8 @@ using Microsoft.Xna.Framework.Graphics;
 namespace MotoEngine.ScreenManagement
 {
     /// <summary>
-    /// A popup message box for confirmations: select raises Accepted, cancel raises Cancelled,
-    /// and either closes the box. The message says which buttons do what.
+    /// A popup message box for confirmations: select raises Accepted and closes the box,
+    /// cancel only closes it. The message says which buttons do what.
     /// </summary>
     public class MessageBoxScreen : GameScreen
     {
@@ -25,11 +25,6 @@ namespace MotoEngine.ScreenManagement
         /// Raised when the player accepts the message.
         /// </summary>
         public event EventHandler<PlayerIndexEventArgs> Accepted;
-
-        /// <summary>
-        /// Raised when the player cancels the message.
-        /// </summary>
-        public event EventHandler<PlayerIndexEventArgs> Cancelled;
 
         #endregion
 
@@ -67,12 +62,7 @@ namespace MotoEngine.ScreenManagement
                 ExitScreen();
             }
             else if (input.IsMenuCancel(ControllingPlayer, out playerIndex))
-            {
-                if (Cancelled != null)
-                    Cancelled(this, new PlayerIndexEventArgs(playerIndex));
-
                 ExitScreen();
-            }
         }
 
         #endregion

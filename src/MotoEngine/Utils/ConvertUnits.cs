@@ -9,7 +9,6 @@ namespace MotoEngine.Utils
     {
         #region Fields
         private static float displayUnitsToSimUnitsRatio = 24f;
-        private static float simUnitsToDisplayUnitsRatio = 1f / displayUnitsToSimUnitsRatio;
         #endregion Fields
 
         #region Methods
@@ -19,7 +18,6 @@ namespace MotoEngine.Utils
         public static void SetDisplayUnitToSimUnitRatio(float displayUnitsPerSimUnit)
         {
             displayUnitsToSimUnitsRatio = displayUnitsPerSimUnit;
-            simUnitsToDisplayUnitsRatio = 1f / displayUnitsPerSimUnit;
         }
 
         /// <summary>
@@ -36,22 +34,6 @@ namespace MotoEngine.Utils
         public static Vector2 ToDisplayUnits(Vector2 simUnits)
         {
             return simUnits * displayUnitsToSimUnitsRatio;
-        }
-
-        /// <summary>
-        /// Converts a length in display units to simulation units.
-        /// </summary>
-        public static float ToSimUnits(float displayUnits)
-        {
-            return displayUnits * simUnitsToDisplayUnitsRatio;
-        }
-
-        /// <summary>
-        /// Converts a vector in display units to simulation units.
-        /// </summary>
-        public static Vector2 ToSimUnits(Vector2 displayUnits)
-        {
-            return displayUnits * simUnitsToDisplayUnitsRatio;
         }
         #endregion Methods
     }

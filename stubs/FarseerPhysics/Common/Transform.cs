@@ -61,11 +61,5 @@ namespace FarseerPhysics.Common
         {
             return new Vector2(-w * v.Y, w * v.X);
         }
-
-        /// <summary>Cross of a vector with a scalar.</summary>
-        public static Vector2 Cross(Vector2 v, float s)
-        {
-            return new Vector2(s * v.Y, -s * v.X);
-        }
     }
 }

@@ -10,12 +10,11 @@ using Microsoft.Xna.Framework;
 namespace FarseerPhysics.Dynamics
 {
     /// <summary>
-    /// How a body moves: not at all, by its velocity only, or under forces and contacts.
+    /// How a body moves: not at all, or under gravity and contacts.
     /// </summary>
     public enum BodyType
     {
         Static,
-        Kinematic,
         Dynamic
     }
 
@@ -33,7 +32,6 @@ namespace FarseerPhysics.Dynamics
         internal Vector2 localCenter;
         internal Vector2 velocity;
         internal float angularVelocity;
-        internal Vector2 force;
         internal float mass;
         internal float invMass;
         /// <summary>Rotational inertia about the centre of mass.</summary>
@@ -55,18 +53,12 @@ namespace FarseerPhysics.Dynamics
         #region Constructors
 
         /// <summary>A static body at the origin without fixtures, added to the world.</summary>
-        public Body(World world) : this(world, Vector2.Zero)
-        {
-        }
-
-        /// <summary>A static body at <paramref name="position"/> without fixtures, added to the world.</summary>
-        public Body(World world, Vector2 position)
+        public Body(World world)
         {
             World = world;
             FixtureList = new List<Fixture>();
             bodyType = BodyType.Static;
-            xf = new Transform(position, 0);
-            center = position;
+            xf = new Transform(Vector2.Zero, 0);
             world.AddBody(this);
         }
 
@@ -90,14 +82,8 @@ namespace FarseerPhysics.Dynamics
         /// <summary>The fixtures attached to the body.</summary>
         public List<Fixture> FixtureList { get; private set; }
 
-        /// <summary>Free slot for the game.</summary>
-        public object UserData { get; set; }
-
         /// <summary>Kept for the callers; continuous collision is done by substepping for every body.</summary>
         public bool IgnoreCCD { get; set; }
-
-        /// <summary>Linear damping (1/s).</summary>
-        public float LinearDamping { get; set; }
 
         /// <summary>Angular damping (1/s).</summary>
         public float AngularDamping { get; set; }
@@ -114,12 +100,6 @@ namespace FarseerPhysics.Dynamics
         {
             get { return angle; }
             set { SetTransform(xf.P, value); }
-        }
-
-        /// <summary>World position of the centre of mass.</summary>
-        public Vector2 WorldCenter
-        {
-            get { return center; }
         }
 
         /// <summary>Velocity of the centre of mass (m/s).</summary>
@@ -211,7 +191,7 @@ namespace FarseerPhysics.Dynamics
             }
         }
 
-        /// <summary>Static, kinematic or dynamic; becoming dynamic computes the mass from the fixtures' density.</summary>
+        /// <summary>Static or dynamic; becoming dynamic computes the mass from the fixtures' density.</summary>
         public BodyType BodyType
         {
             get { return bodyType; }
@@ -228,16 +208,9 @@ namespace FarseerPhysics.Dynamics
                     velocity = Vector2.Zero;
                     angularVelocity = 0;
                 }
-                force = Vector2.Zero;
                 Awake = true;
                 World.ForgetContacts(this);
             }
-        }
-
-        /// <summary>True when the body is static.</summary>
-        public bool IsStatic
-        {
-            get { return bodyType == BodyType.Static; }
         }
 
         /// <summary>Friction of the first fixture; setting it sets every fixture's.</summary>
@@ -249,19 +222,6 @@ namespace FarseerPhysics.Dynamics
                 foreach (Fixture f in FixtureList)
                 {
                     f.Friction = value;
-                }
-            }
-        }
-
-        /// <summary>Restitution of the first fixture; setting it sets every fixture's.</summary>
-        public float Restitution
-        {
-            get { return FixtureList.Count > 0 ? FixtureList[0].Restitution : 0; }
-            set
-            {
-                foreach (Fixture f in FixtureList)
-                {
-                    f.Restitution = value;
                 }
             }
         }
@@ -334,7 +294,6 @@ namespace FarseerPhysics.Dynamics
                     sleepTime = 0;
                     velocity = Vector2.Zero;
                     angularVelocity = 0;
-                    force = Vector2.Zero;
                 }
             }
         }
@@ -388,17 +347,6 @@ namespace FarseerPhysics.Dynamics
             velocity += invMass * impulse;
         }
 
-        /// <summary>Applies a force at the centre of mass for the next step.</summary>
-        public void ApplyForce(Vector2 force)
-        {
-            if (bodyType != BodyType.Dynamic)
-            {
-                return;
-            }
-            Awake = true;
-            this.force += force;
-        }
-
         /// <summary>Changes the velocities by a linear impulse at the centre of mass and an angular one; the solvers' step.</summary>
         internal void ApplyImpulse(Vector2 linear, float angular)
         {
@@ -416,12 +364,6 @@ namespace FarseerPhysics.Dynamics
         public Vector2 GetLocalPoint(Vector2 worldPoint)
         {
             return xf.Invert(worldPoint);
-        }
-
-        /// <summary>Body vector to world vector.</summary>
-        public Vector2 GetWorldVector(Vector2 localVector)
-        {
-            return xf.Rotate(localVector);
         }
 
         /// <summary>World vector to body vector.</summary>

@@ -90,7 +90,6 @@ namespace FarseerPhysics.Dynamics
             CollisionCategories = Category.Cat1;
             CollidesWith = Category.All;
             Friction = 0.2f;
-            Restitution = 0;
         }
 
         #endregion
@@ -114,9 +113,6 @@ namespace FarseerPhysics.Dynamics
 
         /// <summary>Friction coefficient (default 0.2); mixed with the other fixture's as sqrt(a * b).</summary>
         public float Friction { get; set; }
-
-        /// <summary>Restitution (default 0); the larger of the two fixtures' is used.</summary>
-        public float Restitution { get; set; }
 
         /// <summary>Density (kg/m²); the body's mass is recomputed when it changes.</summary>
         public float Density

@@ -343,8 +343,7 @@ namespace FarseerPhysics.Dynamics
                 {
                     continue;
                 }
-                b.velocity += h * (Gravity + b.invMass * b.force);
-                b.velocity *= 1 / (1 + h * b.LinearDamping);
+                b.velocity += h * Gravity;
                 b.angularVelocity *= 1 / (1 + h * b.AngularDamping);
             }
 
@@ -429,7 +428,6 @@ namespace FarseerPhysics.Dynamics
             foreach (Body b in BodyList)
             {
                 b.islandIndex = -1;
-                b.force = Vector2.Zero;
                 if (!b.Enabled || b.BodyType != BodyType.Dynamic)
                 {
                     continue;

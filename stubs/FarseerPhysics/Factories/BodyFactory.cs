@@ -3,7 +3,6 @@
 using System.Collections.Generic;
 using FarseerPhysics.Common;
 using FarseerPhysics.Dynamics;
-using Microsoft.Xna.Framework;
 
 namespace FarseerPhysics.Factories
 {
@@ -12,18 +11,6 @@ namespace FarseerPhysics.Factories
     /// </summary>
     public static class BodyFactory
     {
-        /// <summary>A static body at the origin.</summary>
-        public static Body CreateBody(World world)
-        {
-            return new Body(world);
-        }
-
-        /// <summary>A static body at <paramref name="position"/>.</summary>
-        public static Body CreateBody(World world, Vector2 position)
-        {
-            return new Body(world, position);
-        }
-
         /// <summary>One body with a fixture per convex piece (a two-point piece becomes a segment).</summary>
         public static Body CreateCompoundPolygon(World world, List<Vertices> list, float density, BodyType type)
         {

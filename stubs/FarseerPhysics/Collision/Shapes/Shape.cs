@@ -7,23 +7,10 @@ using Microsoft.Xna.Framework;
 namespace FarseerPhysics.Collision.Shapes
 {
     /// <summary>
-    /// Kinds of shape.
-    /// </summary>
-    public enum ShapeType
-    {
-        Circle,
-        Polygon,
-        Edge
-    }
-
-    /// <summary>
     /// A convex shape in body coordinates.
     /// </summary>
     public abstract class Shape
     {
-        /// <summary>Kind of the shape.</summary>
-        public abstract ShapeType ShapeType { get; }
-
         /// <summary>Radius: of the circle, or the skin of polygons and edges.</summary>
         public float Radius { get; protected set; }
 
@@ -48,11 +35,6 @@ namespace FarseerPhysics.Collision.Shapes
 
         /// <summary>Centre in body coordinates.</summary>
         public Vector2 Position { get; private set; }
-
-        public override ShapeType ShapeType
-        {
-            get { return ShapeType.Circle; }
-        }
 
         internal override void ComputeMass(float density, out float mass, out Vector2 center, out float inertia)
         {
@@ -92,17 +74,6 @@ namespace FarseerPhysics.Collision.Shapes
         protected PolygonShape()
         {
             Radius = Settings.PolygonRadius;
-        }
-
-        /// <summary>The vertices in body coordinates.</summary>
-        public Vertices Vertices
-        {
-            get { return new Vertices(vertices); }
-        }
-
-        public override ShapeType ShapeType
-        {
-            get { return ShapeType.Polygon; }
         }
 
         protected void Set(Vertices v)
@@ -183,23 +154,6 @@ namespace FarseerPhysics.Collision.Shapes
             v.Add(start);
             v.Add(end);
             Set(v);
-        }
-
-        /// <summary>First end point.</summary>
-        public Vector2 Vertex1
-        {
-            get { return vertices[0]; }
-        }
-
-        /// <summary>Second end point.</summary>
-        public Vector2 Vertex2
-        {
-            get { return vertices[1]; }
-        }
-
-        public override ShapeType ShapeType
-        {
-            get { return ShapeType.Edge; }
         }
     }
 }

@@ -36,7 +36,6 @@ namespace FarseerPhysics.Dynamics.Contacts
         internal bool touching;
         internal bool visited;
         internal float friction;
-        internal float restitution;
 
         #endregion
 
@@ -48,7 +47,6 @@ namespace FarseerPhysics.Dynamics.Contacts
             FixtureB = fixtureB;
             Enabled = true;
             friction = (float)Math.Sqrt(fixtureA.Friction * fixtureB.Friction);
-            restitution = Math.Max(fixtureA.Restitution, fixtureB.Restitution);
         }
 
         #endregion
@@ -64,32 +62,6 @@ namespace FarseerPhysics.Dynamics.Contacts
         /// <summary>False: the fixtures pass through each other (until they stop touching).</summary>
         public bool Enabled { get; set; }
 
-        /// <summary>True while the shapes touch.</summary>
-        public bool IsTouching
-        {
-            get { return touching; }
-        }
-
-        /// <summary>World normal, pointing from fixture A to fixture B.</summary>
-        public Vector2 Normal
-        {
-            get { return normal; }
-        }
-
-        /// <summary>World contact points (one or two while touching).</summary>
-        public Vector2[] Points
-        {
-            get
-            {
-                Vector2[] result = new Vector2[pointCount];
-                for (int i = 0; i < pointCount; i++)
-                {
-                    result[i] = points[i].Point;
-                }
-                return result;
-            }
-        }
-
         #endregion
 
         #region Internals
@@ -98,7 +70,6 @@ namespace FarseerPhysics.Dynamics.Contacts
         internal void Update()
         {
             friction = (float)Math.Sqrt(FixtureA.Friction * FixtureB.Friction);
-            restitution = Math.Max(FixtureA.Restitution, FixtureB.Restitution);
             ContactPoint[] old = points;
             int oldCount = pointCount;
             points = new ContactPoint[2];

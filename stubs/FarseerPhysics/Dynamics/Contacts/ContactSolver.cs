@@ -7,7 +7,7 @@ using Microsoft.Xna.Framework;
 namespace FarseerPhysics.Dynamics.Contacts
 {
     /// <summary>
-    /// Sequential impulses on contact points: non-penetration with a position bias, Coulomb friction, restitution.
+    /// Sequential impulses on contact points: non-penetration with a position bias, Coulomb friction.
     /// </summary>
     internal static class ContactSolver
     {
@@ -35,12 +35,6 @@ namespace FarseerPhysics.Dynamics.Contacts
 
                 float penetration = -p.Separation - Settings.LinearSlop;
                 p.Bias = penetration > 0 ? Settings.Baumgarte / h * penetration : 0;
-                Vector2 dv = b.velocity + MathUtils.Cross(b.angularVelocity, p.RB) - a.velocity - MathUtils.Cross(a.angularVelocity, p.RA);
-                float vn = Vector2.Dot(dv, n);
-                if (vn < -1 && c.restitution > 0)
-                {
-                    p.Bias = Math.Max(p.Bias, -c.restitution * vn);
-                }
 
                 Vector2 impulse = p.NormalImpulse * n + p.TangentImpulse * t;
                 a.ApplyImpulse(-impulse, -MathUtils.Cross(p.RA, impulse));
