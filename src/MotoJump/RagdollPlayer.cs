@@ -307,6 +307,8 @@ namespace MotoJump
             jRightArm.Breakpoint = 1000f;
             jRightArm.Broke += Joint_Broke;
             jRightArm.UserData = "RightArm";
+            jRightArm.Enabled = false;
+            world.AddJoint(jRightArm);
             jLeftArm = new DistanceJoint(lowerLeftArm.Body,
                 upperLeftArm.Body, new Vector2(-0.3f, 0),
                 new Vector2(0, 0.5f * scale));
@@ -317,6 +319,8 @@ namespace MotoJump
             jLeftArm.Breakpoint = 1000f;
             jLeftArm.Broke += Joint_Broke;
             jLeftArm.UserData = "LeftArm";
+            jLeftArm.Enabled = false;
+            world.AddJoint(jLeftArm);
             jRightLegBody = new DistanceJoint(upperRightLeg.Body,
                 torso.Body, new Vector2(-0.2f, 0),
                 new Vector2(0, 0.95f * scale));
@@ -327,6 +331,8 @@ namespace MotoJump
             jRightLegBody.Breakpoint = 2000f;
             jRightLegBody.Broke += Joint_Broke;
             jRightLegBody.UserData = "RightLegBody";
+            jRightLegBody.Enabled = false;
+            world.AddJoint(jRightLegBody);
             jLeftLegBody = new DistanceJoint(upperLeftLeg.Body,
                 torso.Body, new Vector2(-0.2f, 0),
                 new Vector2(0, 0.95f * scale));
@@ -337,6 +343,8 @@ namespace MotoJump
             jLeftLegBody.Breakpoint = 2000f;
             jLeftLegBody.Broke += Joint_Broke;
             jLeftLegBody.UserData = "LeftLegBody";
+            jLeftLegBody.Enabled = false;
+            world.AddJoint(jLeftLegBody);
             jRightLeg = new DistanceJoint(lowerRightLeg.Body,
                 upperRightLeg.Body, new Vector2(-0.15f, -0.55f * scale),
                 new Vector2(0.20f, 0));
@@ -347,6 +355,8 @@ namespace MotoJump
             jRightLeg.Breakpoint = 1000f;
             jRightLeg.Broke += Joint_Broke;
             jRightLeg.UserData = "RightLeg";
+            jRightLeg.Enabled = false;
+            world.AddJoint(jRightLeg);
             jLeftLeg = new DistanceJoint(lowerLeftLeg.Body,
                 upperLeftLeg.Body, new Vector2(-0.15f, -0.55f * scale),
                 new Vector2(0.20f, 0));
@@ -357,6 +367,8 @@ namespace MotoJump
             jLeftLeg.Breakpoint = 1000f;
             jLeftLeg.Broke += Joint_Broke;
             jLeftLeg.UserData = "LeftLeg";
+            jLeftLeg.Enabled = false;
+            world.AddJoint(jLeftLeg);
         }
         public override void Update(Microsoft.Xna.Framework.GameTime gameTime)
         {
@@ -454,6 +466,7 @@ namespace MotoJump
         void Joint_Broke(Joint arg1, float arg2)
         {
             Parent.Engine.World.RemoveJoint(arg1);
+            jointsToAdd.Add(arg1);
             if (crashed)
             {
                 // Head particles
@@ -556,9 +569,9 @@ namespace MotoJump
             jHeadBody.Enabled = true;
             jRightArmBody.Enabled = true;
             jLeftArmBody.Enabled = true;
-            Parent.Engine.World.AddJoint(jHeadBody);
-            Parent.Engine.World.AddJoint(jRightArmBody);
-            Parent.Engine.World.AddJoint(jLeftArmBody);
+            foreach (Joint joint in jointsToAdd)
+                Parent.Engine.World.AddJoint(joint);
+            jointsToAdd.Clear();
             foreach (PhysicsSprite physicsSprite in physicsSprites)
             {
                 physicsSprite.Body.AngularVelocity = 0;

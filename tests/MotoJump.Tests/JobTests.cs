@@ -7,6 +7,7 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Input;
+using FarseerPhysics.Dynamics.Joints;
 using MotoEngine;
 using MotoJump.Screens;
 using Xunit;
@@ -220,8 +221,13 @@ namespace MotoJump.Tests
         public void A_crash_explodes_costs_points_and_X_respawns_at_the_start()
         {
             game.Begin();
-            game.Do(() => game.Player.Score = game.Player.FinalScore = 300);
+            game.Do(() =>
+            {
+                game.Player.Score = game.Player.FinalScore = 300;
+                game.Engine.World.JointList.OfType<DistanceJoint>().First().Breakpoint = 1;
+            });
             CrashLanding();
+            Assert.Contains(game.Get(() => game.Engine.World.JointList.ToArray()), j => j is DistanceJoint && j.Enabled);
             Assert.Equal(0, game.Player.Score);
             Assert.Equal(SoundState.Playing, Effect(SoundEffects.Explosion));
             Assert.True(game.Get(() => Particles("Particles//Explosion")) > 0);
@@ -234,6 +240,7 @@ namespace MotoJump.Tests
             game.Tap(Buttons.X);
             Assert.False(game.Level.crashed);
             Assert.Equal(-40, game.Get(() => game.Player.bike.chassis.Position.X), 0);
+            Assert.Equal(6, game.Get(() => game.Engine.World.JointList.OfType<DistanceJoint>().Count()));
         }
 
         [Fact]
@@ -313,6 +320,12 @@ namespace MotoJump.Tests
         public void Sound_loops_follow_the_throttle_and_the_camera_and_the_brake_screeches()
         {
             game.Begin();
+            Assert.Equal(SoundState.Playing, Ambient(AmbientAudio.Traffic));
+            game.Do(() =>
+            {
+                AudioManager.Enabled = false;
+                AudioManager.Enabled = true;
+            });
             Assert.Equal(SoundState.Playing, Ambient(AmbientAudio.Traffic));
             game.Hold(Buttons.A, () => Ambient(AmbientAudio.BikeIdle3000) == SoundState.Playing && Ambient(AmbientAudio.BikeIdle) == SoundState.Stopped
                                        && game.Player.bike.chassis.Body.LinearVelocity.X > 3, 5);

@@ -18,6 +18,8 @@ namespace MotoJump
             get { return AudioManager.enabled; }
             set
             {
+                AudioManager.enabled = value;
+
                 if (value == false)
                 {
                     StopAmbientSound(AmbientAudio.All);
@@ -26,8 +28,6 @@ namespace MotoJump
                 {
                     PlayAmbientSound(AmbientAudio.All);
                 }
-
-                AudioManager.enabled = value;
             }
         }
         public static void Intialise(IServiceProvider service)
@@ -101,7 +101,13 @@ namespace MotoJump
         {
             if (enabled)
             {
-                ambeintAudioLibrary[sound].Play();
+                if (sound == AmbientAudio.All)
+                {
+                    foreach (SoundEffectInstance instance in ambeintAudioLibrary.Values)
+                        instance.Play();
+                }
+                else
+                    ambeintAudioLibrary[sound].Play();
             }
         }
 

@@ -63,6 +63,7 @@ namespace MotoJump
             Vertices verts = new Vertices(10);
             verts.Add(new Vector2(-8.5f, -2.2f) * rampScale);
             verts.Add(new Vector2(7.5f,  2.6f) * rampScale);
+            verts.Add(new Vector2(-8.5f, 2.6f) * rampScale);
 
             List<Vertices> part = FarseerPhysics.Common.Decomposition.BayazitDecomposer.ConvexPartition(verts);
 
