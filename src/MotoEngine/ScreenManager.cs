@@ -151,8 +151,8 @@ namespace MotoEngine
             screen.ResetTransition();
             screen.LoadContent();
 
-            if (!screens.Contains(screen))
-                screens.Add(screen);
+            screens.Remove(screen);
+            screens.Add(screen);
         }
 
         /// <summary>

@@ -144,13 +144,13 @@ namespace MotoJump.Screens
                 spriteBatch.DrawString(font, message, textPosition, fontColor);
 
                 spriteBatch.DrawString(font, continueMsg, msgPosition, fontColor);
-                spriteBatch.Draw(xButton, msgPosition + new Vector2(92f, 2f), null, Color.White, 0f, Vector2.Zero, 0.325f, SpriteEffects.None, 0f);
+                spriteBatch.Draw(xButton, msgPosition + new Vector2(92f, 2f), null, fontColor, 0f, Vector2.Zero, 0.325f, SpriteEffects.None, 0f);
 
                 if (Guide.IsTrialMode)
                 {
                     msgPosition.Y += (float)font.LineSpacing;
                     spriteBatch.DrawString(font, buyMessage, msgPosition, fontColor);
-                    spriteBatch.Draw(bButton, msgPosition + new Vector2(92f, 2f), null, Color.White, 0f, Vector2.Zero, 0.325f, SpriteEffects.None, 0f);
+                    spriteBatch.Draw(bButton, msgPosition + new Vector2(92f, 2f), null, fontColor, 0f, Vector2.Zero, 0.325f, SpriteEffects.None, 0f);
                 }
                 spriteBatch.End();
             }

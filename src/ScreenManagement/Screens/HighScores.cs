@@ -131,13 +131,13 @@ namespace MotoJump.Screens
                     
                 }
             if (!showLocal)
-                if (input.IsNewButtonPress(Buttons.DPadDown, ControllingPlayer, out playerIndex) || input.DidThumbstickPassThreshold(ControllingPlayer, Thumbstick.LeftThumbstick, ThumbstickAxis.XAxis, -.3f))
+                if (input.IsNewButtonPress(Buttons.DPadDown, ControllingPlayer, out playerIndex) || input.DidThumbstickPassThreshold(ControllingPlayer, Thumbstick.LeftThumbstick, ThumbstickAxis.YAxis, -.3f))
                 {
                     if (numberPages > pageIndex + 1)
                         pageIndex++;
                     highscoresGlobal = Engine.HighscoreManager.GetGlobalHighscores(pageSize, pageIndex);
                 }
-            if (!showLocal && (input.IsNewButtonPress(Buttons.DPadUp, ControllingPlayer, out playerIndex) || input.DidThumbstickPassThreshold(ControllingPlayer, Thumbstick.LeftThumbstick, ThumbstickAxis.XAxis, .3f)))
+            if (!showLocal && (input.IsNewButtonPress(Buttons.DPadUp, ControllingPlayer, out playerIndex) || input.DidThumbstickPassThreshold(ControllingPlayer, Thumbstick.LeftThumbstick, ThumbstickAxis.YAxis, .3f)))
             {
                 if (pageIndex > 0)
                     pageIndex--;

@@ -120,25 +120,25 @@ namespace MotoJump.Screens
             spriteBatch.DrawString(font, message, textPosition, fontAlpha);
 
             spriteBatch.Draw(aButton, aPosition,
-                null, Color.White, 0,
+                null, fontAlpha, 0,
                 Vector2.Zero, 0.300f, SpriteEffects.None, 0);
             spriteBatch.Draw(aButton, aPosition2,
-                null, Color.White, 0,
+                null, fontAlpha, 0,
                 Vector2.Zero, 0.300f, SpriteEffects.None, 0);
             spriteBatch.Draw(xButton, xPosition,
-                null, Color.White, 0,
+                null, fontAlpha, 0,
                 Vector2.Zero, 0.300f, SpriteEffects.None, 0);
             spriteBatch.Draw(bButton, bPosition,
-                null, Color.White, 0,
+                null, fontAlpha, 0,
                 Vector2.Zero, 0.300f, SpriteEffects.None, 0);
             spriteBatch.Draw(yButton, yPosition,
-                null, Color.White, 0,
+                null, fontAlpha, 0,
                 Vector2.Zero, 0.300f, SpriteEffects.None, 0);
             spriteBatch.Draw(bButton, bPosition2,
-                null, Color.White, 0,
+                null, fontAlpha, 0,
                 Vector2.Zero, 0.300f, SpriteEffects.None, 0);
             spriteBatch.Draw(lsButton, lsPosition,
-                null, Color.White, 0,
+                null, fontAlpha, 0,
                 Vector2.Zero, 0.300f, SpriteEffects.None, 0);
 
             spriteBatch.End();

@@ -179,7 +179,7 @@ namespace MotoJump
                                 AudioManager.PlaySoundEffect(SoundEffects.TyreScreech02);
                                 AudioManager.PlaySoundEffect(SoundEffects.TyreScreech03);
                                 AudioManager.PlaySoundEffect(SoundEffects.TyreScreech04);
-                                bike.acceleration = -Math.Max(bike.acceleration + (float)(2 * gameTime.ElapsedGameTime.TotalSeconds), 1);
+                                bike.acceleration = Math.Max(bike.acceleration - (float)(2 * gameTime.ElapsedGameTime.TotalSeconds), -1);
                             }
                             else
                                 bike.acceleration = 0;

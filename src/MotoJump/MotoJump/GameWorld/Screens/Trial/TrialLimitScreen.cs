@@ -186,14 +186,14 @@ namespace MotoJump.Screens
                 if (Guide.IsTrialMode)
                 {
                     spriteBatch.DrawString(font, buyMessage, continueMessagePosition, messageColor);
-                    spriteBatch.Draw(xButton, continueMessagePosition + new Vector2(92, 2), null, Color.White, 0, Vector2.Zero, .325f, SpriteEffects.None, 0);
+                    spriteBatch.Draw(xButton, continueMessagePosition + new Vector2(92, 2), null, messageColor, 0, Vector2.Zero, .325f, SpriteEffects.None, 0);
                     spriteBatch.DrawString(font, returnMessage, returnMessagePosition, messageColor);
-                    spriteBatch.Draw(bButton, returnMessagePosition + new Vector2(92, 2), null, Color.White, 0, Vector2.Zero, .325f, SpriteEffects.None, 0);
+                    spriteBatch.Draw(bButton, returnMessagePosition + new Vector2(92, 2), null, messageColor, 0, Vector2.Zero, .325f, SpriteEffects.None, 0);
                 }
                 else
                 {
                     spriteBatch.DrawString(font, continueMessage, continueMessagePosition, messageColor);
-                    spriteBatch.Draw(xButton, continueMessagePosition + new Vector2(92, 2), null, Color.White, 0, Vector2.Zero, .325f, SpriteEffects.None, 0);
+                    spriteBatch.Draw(xButton, continueMessagePosition + new Vector2(92, 2), null, messageColor, 0, Vector2.Zero, .325f, SpriteEffects.None, 0);
                 }
                 spriteBatch.End();
             }
