@@ -570,7 +570,9 @@ namespace MotoJump
             jRightArmBody.Enabled = true;
             jLeftArmBody.Enabled = true;
             foreach (Joint joint in jointsToAdd)
+            {
                 Parent.Engine.World.AddJoint(joint);
+            }
             jointsToAdd.Clear();
             foreach (PhysicsSprite physicsSprite in physicsSprites)
             {

@@ -104,10 +104,14 @@ namespace MotoJump
                 if (sound == AmbientAudio.All)
                 {
                     foreach (SoundEffectInstance instance in ambeintAudioLibrary.Values)
+                    {
                         instance.Play();
+                    }
                 }
                 else
+                {
                     ambeintAudioLibrary[sound].Play();
+                }
             }
         }
 
