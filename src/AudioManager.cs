@@ -9,7 +9,7 @@ namespace MotoJump
     public static class AudioManager
     {
         static Dictionary<SoundEffects, SoundEffectInstance> soundFxLibrary;
-        static Dictionary<AmbientAudio, SoundEffectInstance> ambeintAudioLibrary;
+        static Dictionary<AmbientAudio, SoundEffectInstance> ambientAudioLibrary;
         static ContentManager content;
         static bool enabled;
 
@@ -30,61 +30,61 @@ namespace MotoJump
                 }
             }
         }
-        public static void Intialise(IServiceProvider service)
+        public static void Initialise(IServiceProvider service)
         {
             soundFxLibrary = new Dictionary<SoundEffects, SoundEffectInstance>();
-            ambeintAudioLibrary = new Dictionary<AmbientAudio, SoundEffectInstance>();
+            ambientAudioLibrary = new Dictionary<AmbientAudio, SoundEffectInstance>();
             content = new ContentManager(service, "Content");
 
-            SoundEffect tempSfx = content.Load<SoundEffect>(@"Audio\Busy intersection traffic");
-            SoundEffectInstance tempInst = tempSfx.CreateInstance();
-            tempInst.IsLooped = true;
-            tempInst.Volume = 0.5f;
+            SoundEffect sound = content.Load<SoundEffect>(@"Audio\Busy intersection traffic");
+            SoundEffectInstance trafficLoop = sound.CreateInstance();
+            trafficLoop.IsLooped = true;
+            trafficLoop.Volume = 0.5f;
 
-            tempSfx = content.Load<SoundEffect>(@"Audio\wind-busy-loop-short");
-            SoundEffectInstance tempInst1 = tempSfx.CreateInstance();
-            tempInst1.IsLooped = true;
-            tempInst1.Volume = 1f;
+            sound = content.Load<SoundEffect>(@"Audio\wind-busy-loop-short");
+            SoundEffectInstance windLoop = sound.CreateInstance();
+            windLoop.IsLooped = true;
+            windLoop.Volume = 1f;
 
-            tempSfx = content.Load<SoundEffect>(@"Audio\Harley Davidson Idle Loop");
-            SoundEffectInstance tempInst2 = tempSfx.CreateInstance();
-            tempInst2.IsLooped = true;
-            tempInst2.Volume = 0.2f;
+            sound = content.Load<SoundEffect>(@"Audio\Harley Davidson Idle Loop");
+            SoundEffectInstance bikeIdleLoop = sound.CreateInstance();
+            bikeIdleLoop.IsLooped = true;
+            bikeIdleLoop.Volume = 0.2f;
 
-            tempSfx = content.Load<SoundEffect>(@"Audio\Harley Davidson Loop RPM 3000");
-            SoundEffectInstance tempInst3 = tempSfx.CreateInstance();
-            tempInst3.IsLooped = true;
-            tempInst3.Volume = 0.2f;
+            sound = content.Load<SoundEffect>(@"Audio\Harley Davidson Loop RPM 3000");
+            SoundEffectInstance bikeIdle3000Loop = sound.CreateInstance();
+            bikeIdle3000Loop.IsLooped = true;
+            bikeIdle3000Loop.Volume = 0.2f;
 
-            tempSfx = content.Load<SoundEffect>(@"Audio\tyre screech 01");
-            SoundEffectInstance tempInst4 = tempSfx.CreateInstance();
-            tempInst4.Volume = 0.2f;
-            soundFxLibrary.Add(SoundEffects.TyreScreech01, tempInst4);
+            sound = content.Load<SoundEffect>(@"Audio\tyre screech 01");
+            SoundEffectInstance soundFx = sound.CreateInstance();
+            soundFx.Volume = 0.2f;
+            soundFxLibrary.Add(SoundEffects.TyreScreech01, soundFx);
 
-            tempSfx = content.Load<SoundEffect>(@"Audio\tyre screech 02");
-            tempInst4 = tempSfx.CreateInstance();
-            tempInst4.Volume = 0.2f;
-            soundFxLibrary.Add(SoundEffects.TyreScreech02, tempInst4);
+            sound = content.Load<SoundEffect>(@"Audio\tyre screech 02");
+            soundFx = sound.CreateInstance();
+            soundFx.Volume = 0.2f;
+            soundFxLibrary.Add(SoundEffects.TyreScreech02, soundFx);
 
-            tempSfx = content.Load<SoundEffect>(@"Audio\tyre screech 03");
-            tempInst4 = tempSfx.CreateInstance();
-            tempInst4.Volume = 0.2f;
-            soundFxLibrary.Add(SoundEffects.TyreScreech03, tempInst4);
+            sound = content.Load<SoundEffect>(@"Audio\tyre screech 03");
+            soundFx = sound.CreateInstance();
+            soundFx.Volume = 0.2f;
+            soundFxLibrary.Add(SoundEffects.TyreScreech03, soundFx);
 
-            tempSfx = content.Load<SoundEffect>(@"Audio\tyre screech 04");
-            tempInst4 = tempSfx.CreateInstance();
-            tempInst4.Volume = 0.2f;
-            soundFxLibrary.Add(SoundEffects.TyreScreech04, tempInst4);
+            sound = content.Load<SoundEffect>(@"Audio\tyre screech 04");
+            soundFx = sound.CreateInstance();
+            soundFx.Volume = 0.2f;
+            soundFxLibrary.Add(SoundEffects.TyreScreech04, soundFx);
 
-            tempSfx = content.Load<SoundEffect>(@"Audio\EXPLOSION CAR VEHICLE 01");
-            tempInst4 = tempSfx.CreateInstance();
-            tempInst4.Volume = 0.2f;
-            soundFxLibrary.Add(SoundEffects.Explosion, tempInst4);
+            sound = content.Load<SoundEffect>(@"Audio\EXPLOSION CAR VEHICLE 01");
+            soundFx = sound.CreateInstance();
+            soundFx.Volume = 0.2f;
+            soundFxLibrary.Add(SoundEffects.Explosion, soundFx);
 
-            ambeintAudioLibrary.Add(AmbientAudio.BikeIdle, tempInst2);
-            ambeintAudioLibrary.Add(AmbientAudio.BikeIdle3000, tempInst3);
-            ambeintAudioLibrary.Add(AmbientAudio.Traffic, tempInst);
-            ambeintAudioLibrary.Add(AmbientAudio.Wind, tempInst1);
+            ambientAudioLibrary.Add(AmbientAudio.BikeIdle, bikeIdleLoop);
+            ambientAudioLibrary.Add(AmbientAudio.BikeIdle3000, bikeIdle3000Loop);
+            ambientAudioLibrary.Add(AmbientAudio.Traffic, trafficLoop);
+            ambientAudioLibrary.Add(AmbientAudio.Wind, windLoop);
 
             enabled = true;
         }
@@ -103,14 +103,14 @@ namespace MotoJump
             {
                 if (sound == AmbientAudio.All)
                 {
-                    foreach (SoundEffectInstance instance in ambeintAudioLibrary.Values)
+                    foreach (SoundEffectInstance instance in ambientAudioLibrary.Values)
                     {
                         instance.Play();
                     }
                 }
                 else
                 {
-                    ambeintAudioLibrary[sound].Play();
+                    ambientAudioLibrary[sound].Play();
                 }
             }
         }
@@ -119,7 +119,7 @@ namespace MotoJump
         {
             if (sound == AmbientAudio.All)
             {
-                foreach (SoundEffectInstance instance in ambeintAudioLibrary.Values)
+                foreach (SoundEffectInstance instance in ambientAudioLibrary.Values)
                 {
                     if (instance != null)
                     {
@@ -132,7 +132,7 @@ namespace MotoJump
             }
             else
             {
-                SoundEffectInstance instance = ambeintAudioLibrary[sound];
+                SoundEffectInstance instance = ambientAudioLibrary[sound];
                 if (instance != null)
                 {
                     if (instance.State != SoundState.Stopped)
@@ -146,7 +146,7 @@ namespace MotoJump
         public static void Unload()
         {
             soundFxLibrary.Clear();
-            ambeintAudioLibrary.Clear();
+            ambientAudioLibrary.Clear();
             content.Unload();
         }
     }

@@ -50,7 +50,7 @@ namespace MotoJump
 		#endregion
 		public override void LoadContent()
 		{
-            AudioManager.Intialise(this.Engine.Services);
+            AudioManager.Initialise(this.Engine.Services);
             AudioManager.PlayAmbientSound(AmbientAudio.Traffic);
             AudioManager.PlayAmbientSound(AmbientAudio.BikeIdle);
             

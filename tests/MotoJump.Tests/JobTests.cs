@@ -49,7 +49,7 @@ namespace MotoJump.Tests
         private static SoundState Ambient(AmbientAudio sound)
         {
             var library = (Dictionary<AmbientAudio, SoundEffectInstance>)typeof(AudioManager)
-                .GetField("ambeintAudioLibrary", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+                .GetField("ambientAudioLibrary", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
             return library[sound].State;
         }
 
