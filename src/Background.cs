@@ -59,7 +59,7 @@ namespace MotoJump
             float moveToX = Position.X;
 
             //Remove the parallax part of the offset
-            moveToX -= (float)(amountMovedX * SCROLL_SPEED * (float)gameTime.ElapsedGameTime.TotalSeconds);
+            moveToX -= amountMovedX * SCROLL_SPEED * (float)gameTime.ElapsedGameTime.TotalSeconds;
 
 
             //Wrap to offscreen if necessary

@@ -123,12 +123,12 @@ namespace MotoJump
             base.Update(gameTime);
         }
 
-        public void SetCollision(Category category, Category colidesWith)
+        public void SetCollision(Category category, Category collidesWith)
         {
             foreach (Fixture f in chassis.Body.FixtureList)
             {
                 f.CollisionCategories = category;
-                f.CollidesWith = colidesWith;
+                f.CollidesWith = collidesWith;
                 f.UserData = "chassis";
 
             }
@@ -136,14 +136,14 @@ namespace MotoJump
             foreach (Fixture f in wheelBack.Body.FixtureList)
             {
                 f.CollisionCategories = category;
-                f.CollidesWith = colidesWith;
+                f.CollidesWith = collidesWith;
                 f.UserData = "wheelBack";
             }
 
             foreach (Fixture f in wheelFront.Body.FixtureList)
             {
                 f.CollisionCategories = category;
-                f.CollidesWith = colidesWith;
+                f.CollidesWith = collidesWith;
                 f.UserData = "wheelFront";
             }
 

@@ -38,7 +38,7 @@ namespace MotoJump
             currentCameraPosition = Parent.Engine.Camera.Position;
             float deltaMove = currentCameraPosition.X - lastCameraPosition.X;
             float posX = Position.X;
-            posX -= (float)(deltaMove * SCROLL_SPEED * (float)gameTime.ElapsedGameTime.TotalSeconds);
+            posX -= deltaMove * SCROLL_SPEED * (float)gameTime.ElapsedGameTime.TotalSeconds;
 
             if (posX > Width * Scale.X)
                 posX -= Width * Scale.X;

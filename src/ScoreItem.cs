@@ -141,7 +141,7 @@ namespace MotoJump
             Color c = crashed ? Color.Red : Color.White;
             Color backGroundColor = new Color(0f, 0f, 0f, 0.7f);
             Viewport v = player.Parent.Engine.GraphicsDevice.Viewport;
-            Vector2 windowSizeVector = new Vector2((float)v.Width, (float)v.Height);
+            Vector2 windowSizeVector = new Vector2(v.Width, v.Height);
             switch (trick)
             {
                 case Tricks.BackFlip:

@@ -127,7 +127,7 @@ namespace MotoJump.Screens
 
                 Vector2 textPosition = (viewportSize - textSize) / 2;
                 Vector2 msgPosition = (viewportSize - msgSize) / 2;
-                msgPosition.Y += (float)font.LineSpacing;
+                msgPosition.Y += font.LineSpacing;
 
                 Vector2 buyTextPos = new Vector2((viewportSize.X - buySize.X) / 2, textPosition.Y);
                 Rectangle background = new Rectangle((int)buyTextPos.X - 32,
@@ -148,7 +148,7 @@ namespace MotoJump.Screens
 
                 if (Guide.IsTrialMode)
                 {
-                    msgPosition.Y += (float)font.LineSpacing;
+                    msgPosition.Y += font.LineSpacing;
                     spriteBatch.DrawString(font, buyMessage, msgPosition, fontColor);
                     spriteBatch.Draw(bButton, msgPosition + new Vector2(92f, 2f), null, fontColor, 0f, Vector2.Zero, 0.325f, SpriteEffects.None, 0f);
                 }
