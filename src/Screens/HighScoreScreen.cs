@@ -153,8 +153,6 @@ namespace MotoJump.Screens
         {
             var batch = Engine.SpriteBatch;
             var font = Engine.MenuFont;
-            var fontB = Engine.MenuFont;
-            var fontC = Engine.MenuFont;
 
             var viewport = Engine.GraphicsDevice.Viewport;
 
@@ -166,34 +164,32 @@ namespace MotoJump.Screens
 
             if (showLocal)
             {
-                string titlePos = "Local Scores";
-                string feetPos = "Feet:";
-                string scorePos = "Score:";
+                string titleStr = "Local Scores";
+                string feetStr = "Feet:";
+                string scoreStr = "Score:";
 
-                Vector2 titlePosition = fontC.MeasureString(titlePos); //position of title name
-                Vector2 feetPosition = fontC.MeasureString(feetPos);
-                Vector2 scorePosition = fontC.MeasureString(scorePos);
+                Vector2 titleSize = font.MeasureString(titleStr);
 
-                Vector2 titlePositionb = new Vector2(((335) + titlePosition.X) / 2, 90f);
-                Vector2 feetPositionb = new Vector2((viewport.Width - titlePosition.X) / 2 + 270f, 90f);
-                Vector2 scorePositionb = new Vector2((viewport.Width - titlePosition.X) / 2 + 440f, 90f);
+                Vector2 titlePosition = new Vector2(((335) + titleSize.X) / 2, 90f);
+                Vector2 feetPosition = new Vector2((viewport.Width - titleSize.X) / 2 + 270f, 90f);
+                Vector2 scorePosition = new Vector2((viewport.Width - titleSize.X) / 2 + 440f, 90f);
 
                 if (ScreenState == MotoEngine.ScreenState.TransitionOn)
                 {
-                    titlePositionb.Y -= transitionOffset * 256; //make effect height/2 then 0
-                    feetPositionb.Y -= transitionOffset * 256;
-                    scorePositionb.Y -= transitionOffset * 256;
+                    titlePosition.Y -= transitionOffset * 256; //make effect height/2 then 0
+                    feetPosition.Y -= transitionOffset * 256;
+                    scorePosition.Y -= transitionOffset * 256;
                 }
                 else
                 {
-                    titlePositionb.Y -= transitionOffset * 512; //make effect height/2 then 0
-                    feetPositionb.Y -= transitionOffset * 512;
-                    scorePositionb.Y -= transitionOffset * 512;
+                    titlePosition.Y -= transitionOffset * 512; //make effect height/2 then 0
+                    feetPosition.Y -= transitionOffset * 512;
+                    scorePosition.Y -= transitionOffset * 512;
                 }
 
-                batch.DrawString(font, titlePos, titlePositionb, Color.DarkGray);
-                batch.DrawString(font, feetPos, feetPositionb, Color.DarkGray);
-                batch.DrawString(font, scorePos, scorePositionb, Color.DarkGray);
+                batch.DrawString(font, titleStr, titlePosition, Color.DarkGray);
+                batch.DrawString(font, feetStr, feetPosition, Color.DarkGray);
+                batch.DrawString(font, scoreStr, scorePosition, Color.DarkGray);
 
                 Vector2 firstPosition = new Vector2(250, 135);
                 if (ScreenState == MotoEngine.ScreenState.TransitionOn)
@@ -205,58 +201,56 @@ namespace MotoJump.Screens
                 {
                     if (highscoresLocal[i] != null)
                     {
-                        String index = Convert.ToString((i + 1 + (pageIndex * pageSize)) + ".");
-                        Vector2 measureIndex = fontB.MeasureString(index);
+                        String index = (i + 1 + (pageIndex * pageSize)) + ".";
+                        Vector2 measureIndex = font.MeasureString(index);
 
-                        Vector2 measureScore = fontB.MeasureString(Convert.ToString(highscoresLocal[i].Score));
+                        Vector2 measureScore = font.MeasureString(Convert.ToString(highscoresLocal[i].Score));
 
-                        Vector2 measureFeet = fontB.MeasureString(Convert.ToString(highscoresLocal[i].Feet));
+                        Vector2 measureFeet = font.MeasureString(Convert.ToString(highscoresLocal[i].Feet));
 
-                        batch.DrawString(fontB, Convert.ToString(index), firstPosition, Color.Black, 0f,
+                        batch.DrawString(font, index, firstPosition, Color.Black, 0f,
                         new Vector2(measureIndex.X, 0), 1.0f, SpriteEffects.None, 0f);
 
-                        batch.DrawString(fontB, highscoresLocal[i].Gamertag, new Vector2(firstPosition.X + 50, firstPosition.Y), Color.Black);
+                        batch.DrawString(font, highscoresLocal[i].Gamertag, new Vector2(firstPosition.X + 50, firstPosition.Y), Color.Black);
 
-                        batch.DrawString(fontB, Convert.ToString(highscoresLocal[i].Feet), new Vector2(firstPosition.X + 620f, firstPosition.Y), Color.Black, 0f,
+                        batch.DrawString(font, Convert.ToString(highscoresLocal[i].Feet), new Vector2(firstPosition.X + 620f, firstPosition.Y), Color.Black, 0f,
                         new Vector2(measureFeet.X, 0), 1.0f, SpriteEffects.None, 0f);
 
-                        batch.DrawString(fontB, Convert.ToString(highscoresLocal[i].Score), new Vector2(firstPosition.X + 820f, firstPosition.Y), Color.Black, 0f,
+                        batch.DrawString(font, Convert.ToString(highscoresLocal[i].Score), new Vector2(firstPosition.X + 820f, firstPosition.Y), Color.Black, 0f,
                         new Vector2(measureScore.X, 0), 1.0f, SpriteEffects.None, 0f);
                             
                     }
-                    firstPosition.Y += (fontB.LineSpacing - 2);
+                    firstPosition.Y += (font.LineSpacing - 2);
                 }
             }
             else
             {
-                string titlePos = "Global Scores";
-                string feetPos = "Feet:";
-                string scorePos = "Score:";
+                string titleStr = "Global Scores";
+                string feetStr = "Feet:";
+                string scoreStr = "Score:";
 
-                Vector2 titlePosition = fontC.MeasureString(titlePos); //position of title name
-                Vector2 feetPosition = fontC.MeasureString(feetPos);
-                Vector2 scorePosition = fontC.MeasureString(scorePos);
+                Vector2 titleSize = font.MeasureString(titleStr);
 
-                Vector2 titlePositionb = new Vector2(((310) + titlePosition.X) / 2, 90f); //position of title name
-                Vector2 feetPositionb = new Vector2((viewport.Width - titlePosition.X) / 2 + 281f, 90f);
-                Vector2 scorePositionb = new Vector2((viewport.Width - titlePosition.X) / 2 + 451f, 90f);
+                Vector2 titlePosition = new Vector2(((310) + titleSize.X) / 2, 90f); //position of title name
+                Vector2 feetPosition = new Vector2((viewport.Width - titleSize.X) / 2 + 281f, 90f);
+                Vector2 scorePosition = new Vector2((viewport.Width - titleSize.X) / 2 + 451f, 90f);
 
                 if (ScreenState == MotoEngine.ScreenState.TransitionOn)
                 {
-                    titlePositionb.Y -= transitionOffset * 256; //make effect height/2 then 0
-                    feetPositionb.Y -= transitionOffset * 256;
-                    scorePositionb.Y -= transitionOffset * 256;
+                    titlePosition.Y -= transitionOffset * 256; //make effect height/2 then 0
+                    feetPosition.Y -= transitionOffset * 256;
+                    scorePosition.Y -= transitionOffset * 256;
                 }
                 else
                 {
-                    titlePositionb.Y -= transitionOffset * 512; //make effect height/2 then 0
-                    feetPositionb.Y -= transitionOffset * 512;
-                    scorePositionb.Y -= transitionOffset * 512;
+                    titlePosition.Y -= transitionOffset * 512; //make effect height/2 then 0
+                    feetPosition.Y -= transitionOffset * 512;
+                    scorePosition.Y -= transitionOffset * 512;
                 }
 
-                batch.DrawString(font, titlePos, titlePositionb, Color.DarkGray);
-                batch.DrawString(font, feetPos, feetPositionb, Color.DarkGray);
-                batch.DrawString(font, scorePos, scorePositionb, Color.DarkGray);
+                batch.DrawString(font, titleStr, titlePosition, Color.DarkGray);
+                batch.DrawString(font, feetStr, feetPosition, Color.DarkGray);
+                batch.DrawString(font, scoreStr, scorePosition, Color.DarkGray);
 
                 Vector2 firstPosition = new Vector2(250, 135);
                 if (ScreenState == MotoEngine.ScreenState.TransitionOn)
@@ -270,25 +264,25 @@ namespace MotoJump.Screens
                     {
                         if (highscoresGlobal[i] != null)
                         {
-                            String index = Convert.ToString((i + 1 + (pageIndex * pageSize)) + ".");
-                            Vector2 measureIndex = fontB.MeasureString(index);
+                            String index = (i + 1 + (pageIndex * pageSize)) + ".";
+                            Vector2 measureIndex = font.MeasureString(index);
 
-                            Vector2 measureScore = fontB.MeasureString(Convert.ToString(highscoresGlobal[i].Score));
+                            Vector2 measureScore = font.MeasureString(Convert.ToString(highscoresGlobal[i].Score));
 
-                            Vector2 measureFeet = fontB.MeasureString(Convert.ToString(highscoresGlobal[i].Feet));
+                            Vector2 measureFeet = font.MeasureString(Convert.ToString(highscoresGlobal[i].Feet));
 
-                            batch.DrawString(fontB, Convert.ToString(index), firstPosition, Color.Black, 0f,
+                            batch.DrawString(font, index, firstPosition, Color.Black, 0f,
                             new Vector2(measureIndex.X, 0), 1.0f, SpriteEffects.None, 0f);
 
-                            batch.DrawString(fontB, highscoresGlobal[i].Gamertag, new Vector2(firstPosition.X + 50, firstPosition.Y), Color.Black);
+                            batch.DrawString(font, highscoresGlobal[i].Gamertag, new Vector2(firstPosition.X + 50, firstPosition.Y), Color.Black);
 
-                            batch.DrawString(fontB, Convert.ToString(highscoresGlobal[i].Feet), new Vector2(firstPosition.X + 620f, firstPosition.Y), Color.Black, 0f,
+                            batch.DrawString(font, Convert.ToString(highscoresGlobal[i].Feet), new Vector2(firstPosition.X + 620f, firstPosition.Y), Color.Black, 0f,
                             new Vector2(measureFeet.X, 0), 1.0f, SpriteEffects.None, 0f);
 
-                            batch.DrawString(fontB, Convert.ToString(highscoresGlobal[i].Score), new Vector2(firstPosition.X + 820f, firstPosition.Y), Color.Black, 0f,
+                            batch.DrawString(font, Convert.ToString(highscoresGlobal[i].Score), new Vector2(firstPosition.X + 820f, firstPosition.Y), Color.Black, 0f,
                             new Vector2(measureScore.X, 0), 1.0f, SpriteEffects.None, 0f);
                         }
-                        firstPosition.Y += (fontB.LineSpacing - 2);
+                        firstPosition.Y += (font.LineSpacing - 2);
                     }
                 }
                 else
